@@ -1,0 +1,165 @@
+using Recognition.Interop;
+using App.Layout;
+
+namespace ImageGear.Recognition 
+{
+    using System;
+    using System.IO;
+    using ImageGear.Core;
+    
+    /// <summary>
+    /// Owns a native document handle; Dispose or the finalizer closes it once and deletes the data
+    /// file when it was a temp file.
+    /// </summary>
+    public sealed class ImGearRecDocument : ImGearRecSettingsCollectionObjectBase, IDisposable
+    {
+        internal IntPtr handle = IntPtr.Zero;
+        private bool deleteOnClose;
+        private string dataFilePath;
+        
+        internal ImGearRecDocument(NativeContext ImGearRecSettings, IntPtr dataPtr, string dataFilePath, bool deleteOnClose)
+        {
+            this.handle = dataPtr;
+            this.dataFilePath = dataFilePath;
+            this.deleteOnClose = deleteOnClose;
+            this.SetSettingsHandle(ImGearRecSettings);
+        }
+
+        [System.Obsolete("Use ImGearRecOutputManager.OpenDocument instead")]
+        public static ImGearRecDocument Open(string dataFilePath)
+        {
+			if (!RecognitionSupport.IsFeatureLicensed(ImGearRecLicenseFeature.FormattedOutput))
+			{
+				ImGearException.ThrowError(ImGearErrorCodes.CategoryLicense, StringDecoder.GetString(1539843571), 0);
+			}
+
+			if (dataFilePath == null)
+			{
+				ImGearException.ThrowError(ImGearErrorCodes.BadParameter, CoreMessages.GetString(1539843581), 0);
+			}
+
+            IntPtr dataPtr;
+			int code = NativeRecognizer.RecOpenDoc(ImGearRecOutputManager.InstanceCount, dataFilePath, out dataPtr);
+			RecognitionHelper.ThrowIfError(code);
+
+            return (new ImGearRecDocument(new NativeContext(), dataPtr, dataFilePath, false));
+        }
+
+        [System.Obsolete("Use ImGearRecOutputManager.CreateDocument instead")]
+        public static ImGearRecDocument Create(string dataFilePath)
+        {
+			if (!RecognitionSupport.IsFeatureLicensed(ImGearRecLicenseFeature.FormattedOutput))
+			{
+				ImGearException.ThrowError(ImGearErrorCodes.CategoryLicense, Resources.LocalStringTable.GetString(1539843569), 0);
+			}
+
+			string path;
+			bool deleteOnClose;
+            // A null path or the special name below makes a temp file that is deleted on close.
+            if (dataFilePath == null)
+            {
+                path = Path.GetTempFileName();
+                deleteOnClose = true;
+            }
+            else if (dataFilePath == StringDecoder.GetString(1539843559))
+            {
+				path = Path.GetTempFileName();
+				deleteOnClose = true;
+            }
+            else
+            {
+                path = dataFilePath;
+                deleteOnClose = false;
+            }
+
+            IntPtr dataPtr = IntPtr.Zero;
+			int code = NativeRecognizer.RecCreateDoc(ImGearRecOutputManager.InstanceCount, path, out dataPtr, 0);
+			RecognitionHelper.ThrowIfError(code);
+
+            return (new ImGearRecDocument(new NativeContext(), dataPtr, path, deleteOnClose));
+        }
+
+        public void Save(string dataFilePath)
+        {
+			int code = NativeRecognizer.RecSaveDoc(GetSettingsHandle().GetHandle(), handle, dataFilePath);
+			RecognitionHelper.ThrowIfError(code);
+        }
+
+        ~ImGearRecDocument()
+        {
+            this.Dispose_Internal();
+        }
+
+        public void Dispose()
+        {
+            this.Dispose_Internal();
+            System.GC.SuppressFinalize(this);
+        }
+
+        private void Dispose_Internal()
+        {
+            // Runs at most once: the handle is cleared at the end, so later calls do nothing. If
+            // closing fails, the throw leaves the handle set and the file in place.
+            while (handle != IntPtr.Zero)
+            {
+				int code = NativeRecognizer.RecCloseDoc(GetSettingsHandle().GetHandle(), handle);
+				// May throw from the finalizer thread as well as from Dispose.
+				RecognitionHelper.ThrowIfError(code);
+                if (deleteOnClose == true)
+                {
+                    File.Delete(dataFilePath);
+                }
+                handle = IntPtr.Zero;
+            }
+        }
+        
+        public void InsertPage(ImGearRecPage page, int index)
+        {
+            if (page == null)
+            {
+                ImGearException.ThrowError(ImGearErrorCodes.BadParameter, Resources.LocalStringTable.GetString(1539843580), 0);
+            }
+			int code = NativeRecognizer.RecInsertPage(GetSettingsHandle().GetHandle(), handle, page.GetSettingsHandle(), index);
+			RecognitionHelper.ThrowIfError(code);
+			// After insertion the document owns the page's native data, so the page is cleared to
+			// stop it from being used or freed again.
+			page.SetHandle(IntPtr.Zero); // make page invalid
+        }
+
+        public void UpdatePage(ImGearRecPage page, int index)
+        {
+			if (page == null)
+            {
+                ImGearException.ThrowError(ImGearErrorCodes.BadParameter, Resources.StringTable.GetString(1539843524), 0);
+            }
+
+			int code = NativeRecognizer.RecUpdatePage(GetSettingsHandle().GetHandle(), handle, index, page.GetSettingsHandle());
+			RecognitionHelper.ThrowIfError(code);
+			// As with InsertPage, the page cannot be used after it has been handed over.
+			page.SetHandle(IntPtr.Zero); // make page invalid
+        }
+
+        public int PageCount
+        {
+            get
+            {
+                int pageCount = 0;
+				int code = NativeRecognizer.RecGetPageCount(GetSettingsHandle().GetHandle(), handle, out pageCount);
+				RecognitionHelper.ThrowIfError(code);
+                return (pageCount);
+            }
+        }
+
+        public void DeletePage(int index)
+        {
+			int code = NativeRecognizer.RecDeletePage(GetSettingsHandle().GetHandle(), handle, index);
+			RecognitionHelper.ThrowIfError(code);
+        }
+
+        public void MovePage(int sourceIndex, int destinationIndex)
+        {
+			int code = NativeRecognizer.RecMovePage(GetSettingsHandle().GetHandle(), handle, sourceIndex, destinationIndex);
+			RecognitionHelper.ThrowIfError(code);
+        }
+    }
+}
