@@ -1,6 +1,7 @@
 using ImageGear.Core;
 using ImageGear.Recognition;
 using Recognition.Interop;
+using Resources;
 
 namespace App.Layout
 {
@@ -365,7 +366,7 @@ namespace App.Layout
 		{
 			if (!HasLicense(code))
 			{
-				ImGearException.ThrowError(ImGearErrorCodes.NO_LICENSE, message + CoreMessages.GetString(1539843558));
+				ImGearException.ThrowError(ImGearErrorCodes.NO_LICENSE, message + StringTable.GetString(1539843558));
 			}
 		}
 
@@ -403,7 +404,7 @@ namespace App.Layout
 				if (!hasAsian)
 				{
 					ImGearException.ThrowError(ImGearErrorCodes.NO_LICENSE, 
-						StringDecoder.GetString(1539843558));
+						StringTable.GetString(1539843558));
 				}
 			}
 		}

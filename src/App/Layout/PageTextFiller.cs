@@ -24,7 +24,7 @@
              this.enabled = enabled;
  
              primaryTexts = new string[2] { LocalStringTable.GetString(1539843559), LocalStringTable.GetString(1539843556) };
-             fallbackTexts = new string[2] { CoreMessages.GetString(1539843556), CoreMessages.GetString(1539843557) };
+             fallbackTexts = new string[2] { StringTable.GetString(1539843556), StringTable.GetString(1539843557) };
          }
  
          internal string[] PrimaryTexts { get { return primaryTexts; } }
@@ -61,7 +61,7 @@
                  for (int i = 0; i < letters.Length; i++)
                  {
                      ImGearRecLetter letter = letters[i];
-                     if ((letter.Makeup & ImGearRecMakeup.Wordbreak) == ImGearRecMakeup.Wordbreak)
+                     if ((letter.Makeup & ImGearRecMakeupInfo.ENDOFWORD) == ImGearRecMakeupInfo.ENDOFWORD)
                      {
                          arguments.End = i;
                          bool mergeString = false;
@@ -117,7 +117,7 @@
  
          private string AlignReplacementString(string text, TextAlignment align)
          {
-             if (string.IsNullOrEmpty(text)) return CoreMessages.GetString(1539843559);
+             if (string.IsNullOrEmpty(text)) return StringTable.GetString(1539843559);
              string result = text;
              switch (align)
              {

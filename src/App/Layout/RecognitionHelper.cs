@@ -19,7 +19,7 @@ namespace App.Layout
         {
             if (errorCode.Equals(0)) return;
             int result; int length = 0;
-            result = NativeRecognizer.kRecGetErrorUIText(errorCode, 0, StringDecoder.GetString(1539843559), IntPtr.Zero, out length);
+            result = NativeRecognizer.kRecGetErrorUIText(errorCode, 0, StringTable.GetString(1539843559), IntPtr.Zero, out length);
             ThrowIfError(result); 
 
             System.Text.StringBuilder message = new System.Text.StringBuilder(length);
@@ -42,7 +42,7 @@ namespace App.Layout
                     case ImGearRecErrorCodes.SPL_NOMORE_WARN:
                     case ImGearRecErrorCodes.ZONE_NOTFOUND_WARN:
                     case ImGearRecErrorCodes.API_INIT_WARN:
-                        ImGearWarning.ႳႳ(ImGearErrorCodes.CALL_SEQUENCE, text);
+                        ImGearWarning.Report(ImGearErrorCodes.CALL_SEQUENCE, text);
                         return;
                 }
             }

@@ -1,5 +1,6 @@
 using Recognition.Interop;
 using App.Layout;
+using Resources;
 
 namespace ImageGear.Recognition 
 {
@@ -57,7 +58,7 @@ namespace ImageGear.Recognition
 				{
 				
 					result = NativeRecognizer.kRecSettingGetHandle(IntPtr.Zero,
-						Resources.LocalStringTable.GetString(1539843570),
+						Resources.StringTable.GetString(1539843578),
 						out settingsHandle, out settingType); 
 					if (result != 0)
 					{
@@ -84,7 +85,7 @@ namespace ImageGear.Recognition
 				int result = 0;
 
 				int code = NativeRecognizer.kRecSettingGetHandle(IntPtr.Zero,
-					StringDecoder.GetString(1539843573),
+					StringTable.GetString(1539843573),
 					out settingsHandle, out settingType);
 				
 				if (code == 0)
@@ -105,7 +106,7 @@ namespace ImageGear.Recognition
 				{
 				
 					result = NativeRecognizer.kRecSettingGetHandle(IntPtr.Zero,
-						CoreMessages.GetString(1539843583),
+						StringTable.GetString(1539843573),
 						out settingsHandle, out settingType); 
 					if (result != 0)
 					{
@@ -151,7 +152,7 @@ namespace ImageGear.Recognition
 				{
 				
 					result = NativeRecognizer.kRecSettingGetHandle(IntPtr.Zero,
-						Resources.LocalStringTable.GetString(1539843571),
+						Resources.StringTable.GetString(1539843579),
 						out settingsHandle, out settingType); 
 					if (result != 0)
 					{
@@ -176,7 +177,7 @@ namespace ImageGear.Recognition
 				int result = 0;
 
 				int code = NativeRecognizer.kRecSettingGetHandle(IntPtr.Zero,
-					StringDecoder.GetString(1539843570),
+					StringTable.GetString(1539843570),
 					out settingsHandle, out settingType);
 				
 				if (code == 0)
@@ -198,7 +199,7 @@ namespace ImageGear.Recognition
 				{
 				
 					result = NativeRecognizer.kRecSettingGetHandle(IntPtr.Zero,
-						CoreMessages.GetString(1539843580),
+						StringTable.GetString(1539843570),
 						out settingsHandle, out settingType); 
 					if (result != 0)
 					{
@@ -245,7 +246,7 @@ namespace ImageGear.Recognition
 				{
 				
 					result = NativeRecognizer.kRecSettingGetHandle(IntPtr.Zero,
-						Resources.LocalStringTable.GetString(1539843568),
+						Resources.StringTable.GetString(1539843576),
 						out settingsHandle, out settingType); 
 					if (result != 0)
 					{

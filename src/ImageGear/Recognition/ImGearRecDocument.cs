@@ -1,5 +1,6 @@
 using Recognition.Interop;
 using App.Layout;
+using Resources;
 
 namespace ImageGear.Recognition 
 {
@@ -30,12 +31,12 @@ namespace ImageGear.Recognition
         {
 			if (!RecognitionSupport.IsFeatureLicensed(ImGearRecLicenseFeature.FormattedOutput))
 			{
-				ImGearException.ThrowError(ImGearErrorCodes.CategoryLicense, StringDecoder.GetString(1539843571), 0);
+				ImGearException.ThrowError(ImGearErrorCodes.FEATURE_LOCKED, StringTable.GetString(1539843571), 0);
 			}
 
 			if (dataFilePath == null)
 			{
-				ImGearException.ThrowError(ImGearErrorCodes.BadParameter, CoreMessages.GetString(1539843581), 0);
+				ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARGUMENT, StringTable.GetString(1539843581), 0);
 			}
 
             IntPtr dataPtr;
@@ -50,7 +51,7 @@ namespace ImageGear.Recognition
         {
 			if (!RecognitionSupport.IsFeatureLicensed(ImGearRecLicenseFeature.FormattedOutput))
 			{
-				ImGearException.ThrowError(ImGearErrorCodes.CategoryLicense, Resources.LocalStringTable.GetString(1539843569), 0);
+				ImGearException.ThrowError(ImGearErrorCodes.FEATURE_LOCKED, Resources.LocalStringTable.GetString(1539843569), 0);
 			}
 
 			string path;
@@ -61,7 +62,7 @@ namespace ImageGear.Recognition
                 path = Path.GetTempFileName();
                 deleteOnClose = true;
             }
-            else if (dataFilePath == StringDecoder.GetString(1539843559))
+            else if (dataFilePath == StringTable.GetString(1539843559))
             {
 				path = Path.GetTempFileName();
 				deleteOnClose = true;
@@ -117,7 +118,7 @@ namespace ImageGear.Recognition
         {
             if (page == null)
             {
-                ImGearException.ThrowError(ImGearErrorCodes.BadParameter, Resources.LocalStringTable.GetString(1539843580), 0);
+                ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARGUMENT, Resources.LocalStringTable.GetString(1539843580), 0);
             }
 			int code = NativeRecognizer.RecInsertPage(GetSettingsHandle().GetHandle(), handle, page.GetSettingsHandle(), index);
 			RecognitionHelper.ThrowIfError(code);
@@ -130,7 +131,7 @@ namespace ImageGear.Recognition
         {
 			if (page == null)
             {
-                ImGearException.ThrowError(ImGearErrorCodes.BadParameter, Resources.StringTable.GetString(1539843524), 0);
+                ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARGUMENT, Resources.StringTable.GetString(1539843524), 0);
             }
 
 			int code = NativeRecognizer.RecUpdatePage(GetSettingsHandle().GetHandle(), handle, index, page.GetSettingsHandle());

@@ -1,6 +1,10 @@
 using System;
 using System.Collections;
 using System.Text;
+using Recognition.Interop;
+using App.Layout;
+using ImageHeaders;
+using Resources;
 
 namespace ImageGear.Recognition
 {
@@ -23,7 +27,7 @@ namespace ImageGear.Recognition
         /// </summary>
         internal static bool IsKnownFormat(string format)
         {
-            if ((format == NativeRecognition.NativeStrings.GetString(1539843569)) || (format == NativeLookup.MessageTable.GetString(1539843582)) || (format == NativeLookup.LabelTable.GetString(1539843526)) || (format == NativeRecognition.NativeTexts.GetString(1539843578)) || (format == NativeRecognition.NativeStrings.GetString(1539843582)) || (format == NativeLookup.MessageTable.GetString(1539843583)) || (format == NativeLookup.LabelTable.GetString(1539843527)))
+            if ((format == StringTable.GetString(1539843569)) || (format == StringTable.GetString(1539843582)) || (format == StringTable.GetString(1539843526)) || (format == StringTable.GetString(1539843578)) || (format == StringTable.GetString(1539843582)) || (format == StringTable.GetString(1539843583)) || (format == StringTable.GetString(1539843527)))
                 return (true);
 
             return (false);
@@ -43,7 +47,7 @@ namespace ImageGear.Recognition
             StringBuilder buffer = new StringBuilder(256);
             // A zero result means a name was written to the buffer; any other value ends
             // enumeration without throwing.
-            int result = NativeRecognition.NativeApi.RecGetFirstOutputFormat(buffer, buffer.Capacity);
+            int result = NativeRecognizer.RecGetFirstOutputFormat(buffer, buffer.Capacity);
             while (result == 0)
             {
                 // There may be more format names. Retrieve them.
@@ -52,20 +56,20 @@ namespace ImageGear.Recognition
                 // the collection.
                 if (!IsKnownFormat(name)) // Ignore natively unsupported formats.
                 {
-                    NativeFormats.FormatInfo info;
-                    info = new NativeFormats.FormatInfo();
+                    ModuleInfo info;
+                    info = new ModuleInfo();
 
-                    result = NativeRecognition.NativeApi.RecGetOutputFormatInfo(name, out info);
+                    result = NativeRecognizer.RecGetOutputFormatInfo(name, out info);
                     // A failure here throws out of the loop and leaves the formats added so far in
                     // the list, so later calls see a partial collection.
-                    NativeHelpers.ErrorChecker.ThrowIfError(result);
+                    RecognitionHelper.ThrowIfError(result);
 
                     ImGearRecOutputFormat outputFormat = new ImGearRecOutputFormat(name, info.Ext);
                     this.formats.Add(outputFormat);
                 }
 
                 // Retrieve next format name.
-                result = NativeRecognition.NativeApi.RecGetNextOutputFormat(buffer, buffer.Capacity);
+                result = NativeRecognizer.RecGetNextOutputFormat(buffer, buffer.Capacity);
             }
         }
 

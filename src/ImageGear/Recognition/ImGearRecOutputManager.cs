@@ -3,6 +3,9 @@ using System.IO;
 using System.Text;
 using ImageGear.Core;
 using ImageGear.Formats.PDF;
+using Recognition.Interop;
+using App.Layout;
+using Resources;
 
 namespace ImageGear.Recognition
 {
@@ -20,24 +23,32 @@ namespace ImageGear.Recognition
         private ImGearRecCodePageCollection codePages;
         private ImGearRecOutputFormatCollection formats;
 
+        internal ImGearRecOutputManager(NativeContext context, ImGearRecognition recognition)
+        {
+            this.SetSettingsHandle(context);
+            this.recognition = recognition;
+            this.codePages = new ImGearRecCodePageCollection();
+            this.formats = new ImGearRecOutputFormatCollection();
+        }
+
         /// <exclude />
         public ImGearRecDocument OpenDocument(String dataFilePath)
         {
             // The license check runs before argument validation, so an unlicensed caller gets
             // FEATURE_LOCKED even for a null path.
-            if (!NativeHelpers.LicenseChecker.IsFeatureLicensed(ImGearRecLicenseFeature.FormattedOutput))
+            if (!RecognitionSupport.IsFeatureLicensed(ImGearRecLicenseFeature.FormattedOutput))
             {
-                ImGearException.ThrowError(ImGearErrorCodes.FEATURE_LOCKED, NativeRecognition.NativeStrings.GetString(1539843571), 0);
+                ImGearException.ThrowError(ImGearErrorCodes.FEATURE_LOCKED, StringTable.GetString(1539843571), 0);
             }
             if (dataFilePath == null)
             {
-                ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARGUMENT, NativeRecognition.NativeTexts.GetString(1539843581), 0);
+                ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARGUMENT, StringTable.GetString(1539843581), 0);
             }
             IntPtr documentHandle = IntPtr.Zero;
             // The returned handle is passed into the ImGearRecDocument with isTemporary false, so
             // the opened data file is marked as not temporary.
-            int result = NativeRecognition.NativeApi.RecOpenDoc(this.GetSettingsHandle().GetHandle(), dataFilePath, out documentHandle);
-            NativeHelpers.ErrorChecker.ThrowIfError(result);
+            int result = NativeRecognizer.RecOpenDoc(this.GetSettingsHandle().GetHandle(), dataFilePath, out documentHandle);
+            RecognitionHelper.ThrowIfError(result);
 
             return (new ImGearRecDocument(this.GetSettingsHandle(), documentHandle, dataFilePath, false));
         }
@@ -47,13 +58,13 @@ namespace ImageGear.Recognition
         {
             String filePath;
             Boolean isTemporary;
-            if (!NativeHelpers.LicenseChecker.IsFeatureLicensed(ImGearRecLicenseFeature.FormattedOutput))
+            if (!RecognitionSupport.IsFeatureLicensed(ImGearRecLicenseFeature.FormattedOutput))
             {
-                ImGearException.ThrowError(ImGearErrorCodes.FEATURE_LOCKED, NativeLookup.MessageTable.GetString(1539843569), 0);
+                ImGearException.ThrowError(ImGearErrorCodes.FEATURE_LOCKED, StringTable.GetString(1539843569), 0);
             }
             // A null path, or one equal to the fixed comparison string, makes the document use a
             // new temporary file that is marked temporary.
-            if ((dataFilePath == null) || (dataFilePath == NativeRecognition.NativeStrings.GetString(1539843559)))
+            if ((dataFilePath == null) || (dataFilePath == StringTable.GetString(1539843559)))
             {
                 // Path.GetTempFileName creates an empty file on disk, so the native create call
                 // receives an existing file.
@@ -66,8 +77,8 @@ namespace ImageGear.Recognition
                 isTemporary = false;
             }
             IntPtr documentHandle = IntPtr.Zero;
-            int result = NativeRecognition.NativeApi.RecCreateDoc(this.GetSettingsHandle().GetHandle(), filePath, out documentHandle, 0);
-            NativeHelpers.ErrorChecker.ThrowIfError(result);
+            int result = NativeRecognizer.RecCreateDoc(this.GetSettingsHandle().GetHandle(), filePath, out documentHandle, 0);
+            RecognitionHelper.ThrowIfError(result);
 
             return (new ImGearRecDocument(this.GetSettingsHandle(), documentHandle, filePath, isTemporary));
         }
@@ -90,8 +101,8 @@ namespace ImageGear.Recognition
                     // threads.
                     lock (document)
                     {
-                        int result = NativeRecognition.NativeApi.RecConvert2Doc(this.GetSettingsHandle().GetHandle(), document.handle, path);
-                        NativeHelpers.ErrorChecker.ThrowIfError(result);
+                        int result = NativeRecognizer.RecConvert2Doc(this.GetSettingsHandle().GetHandle(), document.handle, path);
+                        RecognitionHelper.ThrowIfError(result);
                     }
                 }
                 finally
@@ -108,8 +119,8 @@ namespace ImageGear.Recognition
             // Exactly one unit is converted per call; length is passed by reference so the native
             // side can report how much it used.
             UInt32 length = 1;
-            int result = NativeRecognition.NativeApi.kRecConvertCodePage2Unicode(this.GetSettingsHandle().GetHandle(), ref value, ref length, out unicodeChar);
-            NativeHelpers.ErrorChecker.ThrowIfError(result);
+            int result = NativeRecognizer.kRecConvertCodePage2Unicode(this.GetSettingsHandle().GetHandle(), ref value, ref length, out unicodeChar);
+            RecognitionHelper.ThrowIfError(result);
 
             return (unicodeChar);
         }
@@ -119,8 +130,8 @@ namespace ImageGear.Recognition
         {
             Byte codePageByte;
             UInt32 length = 1;
-            int result = NativeRecognition.NativeApi.kRecConvertUnicode2CodePage(this.GetSettingsHandle().GetHandle(), value, out codePageByte, ref length);
-            NativeHelpers.ErrorChecker.ThrowIfError(result);
+            int result = NativeRecognizer.kRecConvertUnicode2CodePage(this.GetSettingsHandle().GetHandle(), value, out codePageByte, ref length);
+            RecognitionHelper.ThrowIfError(result);
 
             return (codePageByte);
         }
@@ -133,8 +144,8 @@ namespace ImageGear.Recognition
             get
             {
                 StringBuilder buffer = new StringBuilder(256);
-                int result = NativeRecognition.NativeApi.RecGetOutputFormat(this.GetSettingsHandle().GetHandle(), buffer, buffer.Capacity);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.RecGetOutputFormat(this.GetSettingsHandle().GetHandle(), buffer, buffer.Capacity);
+                RecognitionHelper.ThrowIfError(result);
 
                 return (buffer.ToString());
             }
@@ -144,12 +155,12 @@ namespace ImageGear.Recognition
                 // reach the native setter; excluded names throw INVALID_ARGUMENT.
                 if (!ImGearRecOutputFormatCollection.IsKnownFormat(value))
                 {
-                    int result = NativeRecognition.NativeApi.RecSetOutputFormat(this.GetSettingsHandle().GetHandle(), value);
-                    NativeHelpers.ErrorChecker.ThrowIfError(result);
+                    int result = NativeRecognizer.RecSetOutputFormat(this.GetSettingsHandle().GetHandle(), value);
+                    RecognitionHelper.ThrowIfError(result);
                 }
                 else
                 {
-                    ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARGUMENT, NativeLookup.LabelTable.GetString(1539843577), 0);
+                    ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARGUMENT, StringTable.GetString(1539843577), 0);
                 }
             }
         }
@@ -162,15 +173,15 @@ namespace ImageGear.Recognition
             get
             {
                 StringBuilder buffer = new StringBuilder(256);
-                int result = NativeRecognition.NativeApi.kRecGetCodePage(this.GetSettingsHandle().GetHandle(), buffer, buffer.Capacity);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecGetCodePage(this.GetSettingsHandle().GetHandle(), buffer, buffer.Capacity);
+                RecognitionHelper.ThrowIfError(result);
 
                 return (buffer.ToString());
             }
             set
             {
-                int result = NativeRecognition.NativeApi.kRecSetCodePage(this.GetSettingsHandle().GetHandle(), value);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecSetCodePage(this.GetSettingsHandle().GetHandle(), value);
+                RecognitionHelper.ThrowIfError(result);
             }
         }
 
@@ -183,15 +194,15 @@ namespace ImageGear.Recognition
             {
                 ImGearRecOutputLevel level = ImGearRecOutputLevel.AUTO;
 
-                int result = NativeRecognition.NativeApi.RecGetOutputLevel(this.GetSettingsHandle().GetHandle(), out level);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.RecGetOutputLevel(this.GetSettingsHandle().GetHandle(), out level);
+                RecognitionHelper.ThrowIfError(result);
 
                 return (level);
             }
             set
             {
-                int result = NativeRecognition.NativeApi.RecSetOutputLevel(this.GetSettingsHandle().GetHandle(), value);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.RecSetOutputLevel(this.GetSettingsHandle().GetHandle(), value);
+                RecognitionHelper.ThrowIfError(result);
             }
         }
 
@@ -204,15 +215,15 @@ namespace ImageGear.Recognition
             {
                 char symbol;
 
-                int result = NativeRecognition.NativeApi.kRecGetMissingSymbol(this.GetSettingsHandle().GetHandle(), out symbol);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecGetMissingSymbol(this.GetSettingsHandle().GetHandle(), out symbol);
+                RecognitionHelper.ThrowIfError(result);
 
                 return (symbol);
             }
             set
             {
-                int result = NativeRecognition.NativeApi.kRecSetMissingSymbol(this.GetSettingsHandle().GetHandle(), value);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecSetMissingSymbol(this.GetSettingsHandle().GetHandle(), value);
+                RecognitionHelper.ThrowIfError(result);
             }
 
         }
@@ -226,15 +237,15 @@ namespace ImageGear.Recognition
             {
                 char symbol;
 
-                int result = NativeRecognition.NativeApi.kRecGetRejectionSymbol(this.GetSettingsHandle().GetHandle(), out symbol);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecGetRejectionSymbol(this.GetSettingsHandle().GetHandle(), out symbol);
+                RecognitionHelper.ThrowIfError(result);
 
                 return symbol;
             }
             set
             {
-                int result = NativeRecognition.NativeApi.kRecSetRejectionSymbol(this.GetSettingsHandle().GetHandle(), value);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecSetRejectionSymbol(this.GetSettingsHandle().GetHandle(), value);
+                RecognitionHelper.ThrowIfError(result);
             }
         }
 
@@ -248,8 +259,8 @@ namespace ImageGear.Recognition
                 // The result is limited to the 256-character buffer capacity passed to the native
                 // call.
                 StringBuilder buffer = new StringBuilder(256);
-                int result = NativeRecognition.NativeApi.kRecCheckCodePage(this.GetSettingsHandle().GetHandle(), buffer, buffer.Capacity);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecCheckCodePage(this.GetSettingsHandle().GetHandle(), buffer, buffer.Capacity);
+                RecognitionHelper.ThrowIfError(result);
 
                 return (buffer.ToString());
             }
@@ -284,8 +295,8 @@ namespace ImageGear.Recognition
             // call as the array overload.
             pageHandles[0] = page.GetSettingsHandle();
 
-            int result = NativeRecognition.NativeApi.kRecConvert2DTXT(this.GetSettingsHandle().GetHandle(), pageHandles, pageHandles.Length, file);
-            NativeHelpers.ErrorChecker.ThrowIfError(result);
+            int result = NativeRecognizer.kRecConvert2DTXT(this.GetSettingsHandle().GetHandle(), pageHandles, pageHandles.Length, file);
+            RecognitionHelper.ThrowIfError(result);
         }
 
         /// <exclude />
@@ -302,8 +313,8 @@ namespace ImageGear.Recognition
             for (int index = 0; index < pages.Length; index++)
                     pageHandles[index] = pages[index].GetSettingsHandle();
 
-            int result = NativeRecognition.NativeApi.kRecConvert2DTXT(this.GetSettingsHandle().GetHandle(), pageHandles, pageHandles.Length, file);
-            NativeHelpers.ErrorChecker.ThrowIfError(result);
+            int result = NativeRecognizer.kRecConvert2DTXT(this.GetSettingsHandle().GetHandle(), pageHandles, pageHandles.Length, file);
+            RecognitionHelper.ThrowIfError(result);
         }
 
         /// <summary>
@@ -315,15 +326,15 @@ namespace ImageGear.Recognition
             {
                 ImGearRecDirectTextFormat format;
 
-                int result = NativeRecognition.NativeApi.kRecGetDTXTFormat(this.GetSettingsHandle().GetHandle(), out format);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecGetDTXTFormat(this.GetSettingsHandle().GetHandle(), out format);
+                RecognitionHelper.ThrowIfError(result);
 
                 return format;
             }
             set
             {
-                int result = NativeRecognition.NativeApi.kRecSetDTXTFormat(this.GetSettingsHandle().GetHandle(), value);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecSetDTXTFormat(this.GetSettingsHandle().GetHandle(), value);
+                RecognitionHelper.ThrowIfError(result);
             }
         }
     }

@@ -3,6 +3,10 @@ using System.Runtime.InteropServices;
 using ImageGear.Core;
 using ImageGear.Formats;
 using ImageGear.Formats.PDF;
+using Recognition.Interop;
+using App.Layout;
+using ImageHeaders;
+using Resources;
 
 namespace ImageGear.Recognition
 {
@@ -26,7 +30,7 @@ namespace ImageGear.Recognition
         /// The handle is stored without being checked; ownsHandle starts true, so disposing this
         /// page frees that handle.
         /// </summary>
-        internal ImGearRecPage(NativeRecognition.NativeRecContext context, ImGearRecognition recognition, IntPtr handle)
+        internal ImGearRecPage(NativeContext context, ImGearRecognition recognition, IntPtr handle)
         {
             this.SetSettingsHandle(context); // Initialize internal data structure.
             this.parent = recognition;
@@ -63,7 +67,7 @@ namespace ImageGear.Recognition
         /// </summary>
         private void Dispose(Boolean disposing)
         {
-            NativeHelpers.ErrorChecker.TraceNote(String.Format(NativeLookup.MessageTable.GetString(1539843554), disposing.ToString()));
+            RecognitionHelper.TraceNote(String.Format(StringTable.GetString(1539843554), disposing.ToString()));
 
             if (this.disposed == false)
             {
@@ -71,12 +75,12 @@ namespace ImageGear.Recognition
                 {
                     if (pageHandle != IntPtr.Zero)
                     {
-                        NativeHelpers.ErrorChecker.TraceNote(NativeRecognition.NativeTexts.GetString(1539843554));
+                        RecognitionHelper.TraceNote(StringTable.GetString(1539843554));
 
-                        int result = NativeRecognition.NativeApi.kRecFreeImg(pageHandle);
+                        int result = NativeRecognizer.kRecFreeImg(pageHandle);
                         // This can throw from the finalizer path too. If it does, disposed stays
                         // false and the handle is kept, so a later call tries again.
-                        NativeHelpers.ErrorChecker.ThrowIfError(result);
+                        RecognitionHelper.ThrowIfError(result);
 
                         pageHandle = IntPtr.Zero;
                         this.ownsHandle = false;
@@ -165,8 +169,8 @@ namespace ImageGear.Recognition
         /// </summary>
         public void DeleteRecognitionData()
         {
-            int result = NativeRecognition.NativeApi.kRecFreeRecognitionData(pageHandle);
-            NativeHelpers.ErrorChecker.ThrowIfError(result);
+            int result = NativeRecognizer.kRecFreeRecognitionData(pageHandle);
+            RecognitionHelper.ThrowIfError(result);
         }
 
         /// <summary>
@@ -179,8 +183,8 @@ namespace ImageGear.Recognition
             try
             {
                 this.parent.SetNativeCallback(true);
-                int result = NativeRecognition.NativeApi.kRecDetectFillingMethod(base.GetSettingsHandle().GetHandle(), pageHandle, out fillingMethod);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecDetectFillingMethod(base.GetSettingsHandle().GetHandle(), pageHandle, out fillingMethod);
+                RecognitionHelper.ThrowIfError(result);
             }
             finally
             {
@@ -200,12 +204,12 @@ namespace ImageGear.Recognition
 
             // The native side allocates the letter buffer; it is released with kRecFree after the
             // letters are copied.
-            int result = NativeRecognition.NativeApi.kRecGetLetters(pageHandle, NativeHelpers.NativeConstants.II_CURRENT, out lettersPointer, out letterCount);
-            NativeHelpers.ErrorChecker.ThrowIfError(result);
+            int result = NativeRecognizer.kRecGetLetters(pageHandle, ImageIndex.II_CURRENT, out lettersPointer, out letterCount);
+            RecognitionHelper.ThrowIfError(result);
 
             ImGearRecLetter[] letters = new ImGearRecLetter[letterCount];
 
-            NativeRecognition.NativeLetter letter = new NativeRecognition.NativeLetter();
+            NativeLetter letter = new NativeLetter();
             IntPtr current = lettersPointer;
 
             for (int index = 0; index < letterCount; index++)
@@ -221,8 +225,8 @@ namespace ImageGear.Recognition
             }
 
             // If ThrowIfError above or a letter constructor throws, this free is skipped.
-            result = NativeRecognition.NativeApi.kRecFree(lettersPointer);
-            NativeHelpers.ErrorChecker.ThrowIfError(result);
+            result = NativeRecognizer.kRecFree(lettersPointer);
+            RecognitionHelper.ThrowIfError(result);
 
             return (letters);
         }
@@ -235,12 +239,12 @@ namespace ImageGear.Recognition
         {
             // Null and empty arrays are rejected before any unmanaged memory is allocated.
             if (letters == null)
-                ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARGUMENT, NativeRecognition.NativeStrings.GetString(1539843556));
+                ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARGUMENT, StringTable.GetString(1539843556));
 
             if (letters.Length == 0)
-                ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARGUMENT, NativeRecognition.NativeStrings.GetString(1539843557));
+                ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARGUMENT, StringTable.GetString(1539843557));
 
-            NativeRecognition.NativeLetter letter = new NativeRecognition.NativeLetter();
+            NativeLetter letter = new NativeLetter();
 
             // One contiguous unmanaged block holds the letters, sized as struct size times count,
             // and the finally block frees it.
@@ -262,8 +266,8 @@ namespace ImageGear.Recognition
                 }
 
                 int letterCount = letters.Length;
-                int result = NativeRecognition.NativeApi.kRecSetLetters(NativeFormats.LtsConstants.LTS_FINAL, pageHandle, NativeHelpers.NativeConstants.II_CURRENT, buffer, letterCount);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecSetLetters(MatchStrength.LTS_FINAL, pageHandle, ImageIndex.II_CURRENT, buffer, letterCount);
+                RecognitionHelper.ThrowIfError(result);
             }
             finally
             {
@@ -278,31 +282,31 @@ namespace ImageGear.Recognition
         {
             int result;
 
-            NativeHelpers.LanguageId languageId = this.Parent.Recognition.LanguageEnabled.GetLanguageId();
+            OcrFlags languageId = this.Parent.Recognition.LanguageEnabled.GetSettingsHandle();
             // The license for the enabled language is checked, and the zones are saved, before
             // native recognition starts.
-            NativeHelpers.LicenseChecker.RequireLicenseForOcrKind(languageId);
+            RecognitionSupport.RequireLicenseForOcrKind(languageId);
             this.Zones.SaveZones();
 
-            NativeHelpers.ErrorChecker.TraceNote(NativeRecognition.NativeStrings.GetString(1539843554));
+            RecognitionHelper.TraceNote(StringTable.GetString(1539843554));
 
             try
             {
                 this.parent.SetNativeCallback(true);
 
-                result = NativeRecognition.NativeApi.kRecRecognize(base.GetSettingsHandle().GetHandle(), pageHandle, IntPtr.Zero);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                result = NativeRecognizer.kRecRecognize(base.GetSettingsHandle().GetHandle(), pageHandle, IntPtr.Zero);
+                RecognitionHelper.ThrowIfError(result);
 
                 // In evaluation mode the page may be filled once and then recognized again;
                 // textFilled prevents a repeat on later calls.
                 if (ImGearLicense.IsEvaluation() && !textFilled)
                 {
-                    NativeHelpers.RecognitionCheck check = new NativeHelpers.RecognitionCheck(this, true);
+                    PageTextFiller check = new PageTextFiller(this, true);
                     if (check.FillPage())
                     {
                         textFilled = true;
-                        result = NativeRecognition.NativeApi.kRecRecognize(base.GetSettingsHandle().GetHandle(), pageHandle, IntPtr.Zero);
-                        NativeHelpers.ErrorChecker.ThrowIfError(result);
+                        result = NativeRecognizer.kRecRecognize(base.GetSettingsHandle().GetHandle(), pageHandle, IntPtr.Zero);
+                        RecognitionHelper.ThrowIfError(result);
                     }
                 }
 
@@ -313,7 +317,7 @@ namespace ImageGear.Recognition
                 this.parent.SetNativeCallback(false);
             }
 
-            NativeHelpers.ErrorChecker.TraceNote(NativeLookup.LabelTable.GetString(1539843555));
+            RecognitionHelper.TraceNote(StringTable.GetString(1539843555));
 
             this.statistics.GetSettingsHandle();
         }
@@ -327,7 +331,7 @@ namespace ImageGear.Recognition
         {
             // Passing a null page tells the shared writer to add a new page to the document rather
             // than fill an existing one.
-            NativeRecognition.PdfWriter.WriteRecognizedPage(this, outputDocument, null, options);
+            PdfPageBuilder.WriteRecognizedPage(this, outputDocument, null, options);
         }
 
         /// <summary>
@@ -337,7 +341,7 @@ namespace ImageGear.Recognition
         /// <param name="options"></param>
         public void PopulatePDFPage(ImGearPDFDocument outputDocument, ImGearPDFPage outputPage, ImGearRecPDFOutputOptions options)
         {
-            NativeRecognition.PdfWriter.WriteRecognizedPage(this, outputDocument, outputPage, options);
+            PdfPageBuilder.WriteRecognizedPage(this, outputDocument, outputPage, options);
         }
     }
 }

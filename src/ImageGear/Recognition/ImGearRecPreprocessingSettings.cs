@@ -1,5 +1,7 @@
 using System;
 using ImageGear.Core;
+using Recognition.Interop;
+using App.Layout;
 
 namespace ImageGear.Recognition
 {
@@ -13,7 +15,7 @@ namespace ImageGear.Recognition
         /// All properties read and write settings through the context handle passed in here, so
         /// changes apply to that context.
         /// </summary>
-        internal ImGearRecPreprocessingSettings(NativeRecognition.NativeRecContext context)
+        internal ImGearRecPreprocessingSettings(NativeContext context)
         {
             this.SetSettingsHandle(context);
         }
@@ -27,15 +29,15 @@ namespace ImageGear.Recognition
             {
                 ImGearRecDeskewMode mode = ImGearRecDeskewMode.NO;
 
-                int result = NativeRecognition.NativeApi.kRecGetImgDeskew(this.GetSettingsHandle().GetHandle(), out mode);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecGetImgDeskew(this.GetSettingsHandle().GetHandle(), out mode);
+                RecognitionHelper.ThrowIfError(result);
 
                 return mode;
             }
             set
             {
-                int result = NativeRecognition.NativeApi.kRecSetImgDeskew(this.GetSettingsHandle().GetHandle(), value);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecSetImgDeskew(this.GetSettingsHandle().GetHandle(), value);
+                RecognitionHelper.ThrowIfError(result);
             }
         }
 
@@ -49,8 +51,8 @@ namespace ImageGear.Recognition
                 // The getter treats any non-zero native value as enabled.
                 int mode = 0;
 
-                int result = NativeRecognition.NativeApi.kRecGetImgDespeckleMode(this.GetSettingsHandle().GetHandle(), out mode);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecGetImgDespeckleMode(this.GetSettingsHandle().GetHandle(), out mode);
+                RecognitionHelper.ThrowIfError(result);
 
                 return (mode != 0);
             }
@@ -64,8 +66,8 @@ namespace ImageGear.Recognition
                 else
                     mode = 0;
 
-                int result = NativeRecognition.NativeApi.kRecSetImgDespeckleMode(this.GetSettingsHandle().GetHandle(), mode);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecSetImgDespeckleMode(this.GetSettingsHandle().GetHandle(), mode);
+                RecognitionHelper.ThrowIfError(result);
             }
         }
 
@@ -78,15 +80,15 @@ namespace ImageGear.Recognition
             {
                 ImGearRecInvertMode mode = ImGearRecInvertMode.NO;
 
-                int result = NativeRecognition.NativeApi.kRecGetImgInvert(this.GetSettingsHandle().GetHandle(), out mode);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecGetImgInvert(this.GetSettingsHandle().GetHandle(), out mode);
+                RecognitionHelper.ThrowIfError(result);
 
                 return mode;
             }
             set
             {
-                int result = NativeRecognition.NativeApi.kRecSetImgInvert(this.GetSettingsHandle().GetHandle(), value);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecSetImgInvert(this.GetSettingsHandle().GetHandle(), value);
+                RecognitionHelper.ThrowIfError(result);
             }
         }
 
@@ -99,15 +101,15 @@ namespace ImageGear.Recognition
             {
                 ImGearRecOrientationMode mode = ImGearRecOrientationMode.NO;
 
-                int result = NativeRecognition.NativeApi.kRecGetImgRotation(this.GetSettingsHandle().GetHandle(), out mode);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecGetImgRotation(this.GetSettingsHandle().GetHandle(), out mode);
+                RecognitionHelper.ThrowIfError(result);
 
                 return mode;
             }
             set
             {
-                int result = NativeRecognition.NativeApi.kRecSetImgRotation(this.GetSettingsHandle().GetHandle(), value);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecSetImgRotation(this.GetSettingsHandle().GetHandle(), value);
+                RecognitionHelper.ThrowIfError(result);
             }
         }
 
@@ -121,15 +123,15 @@ namespace ImageGear.Recognition
                 ImGearRecReductionMode mode = ImGearRecReductionMode.NO;
 
                 // Primary reduction maps to the native conversion mode setting.
-                int result = NativeRecognition.NativeApi.kRecGetImgConvMode(this.GetSettingsHandle().GetHandle(), out mode);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecGetImgConvMode(this.GetSettingsHandle().GetHandle(), out mode);
+                RecognitionHelper.ThrowIfError(result);
 
                 return mode;
             }
             set
             {
-                int result = NativeRecognition.NativeApi.kRecSetImgConvMode(this.GetSettingsHandle().GetHandle(), value);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecSetImgConvMode(this.GetSettingsHandle().GetHandle(), value);
+                RecognitionHelper.ThrowIfError(result);
             }
         }
 
@@ -143,15 +145,15 @@ namespace ImageGear.Recognition
                 ImGearRecReductionMode mode = ImGearRecReductionMode.NO;
 
                 // Secondary reduction maps to the native binarization mode setting.
-                int result = NativeRecognition.NativeApi.kRecGetImgBinarizationMode(this.GetSettingsHandle().GetHandle(), out mode);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecGetImgBinarizationMode(this.GetSettingsHandle().GetHandle(), out mode);
+                RecognitionHelper.ThrowIfError(result);
 
                 return mode;
             }
             set
             {
-                int result = NativeRecognition.NativeApi.kRecSetImgBinarizationMode(this.GetSettingsHandle().GetHandle(), value);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecSetImgBinarizationMode(this.GetSettingsHandle().GetHandle(), value);
+                RecognitionHelper.ThrowIfError(result);
             }
         }
 
@@ -166,15 +168,15 @@ namespace ImageGear.Recognition
                 // invalid values surface as native errors through ThrowIfError.
                 int brightness = 0;
 
-                int result = NativeRecognition.NativeApi.kRecGetImgBrightness(this.GetSettingsHandle().GetHandle(), out brightness);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecGetImgBrightness(this.GetSettingsHandle().GetHandle(), out brightness);
+                RecognitionHelper.ThrowIfError(result);
 
                 return brightness;
             }
             set
             {
-                int result = NativeRecognition.NativeApi.kRecSetImgBrightness(this.GetSettingsHandle().GetHandle(), value);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecSetImgBrightness(this.GetSettingsHandle().GetHandle(), value);
+                RecognitionHelper.ThrowIfError(result);
             }
         }
 
@@ -187,15 +189,15 @@ namespace ImageGear.Recognition
             {
                 int threshold = 0;
 
-                int result = NativeRecognition.NativeApi.kRecGetImgThreshold(this.GetSettingsHandle().GetHandle(), out threshold);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecGetImgThreshold(this.GetSettingsHandle().GetHandle(), out threshold);
+                RecognitionHelper.ThrowIfError(result);
 
                 return threshold;
             }
             set
             {
-                int result = NativeRecognition.NativeApi.kRecSetImgThreshold(this.GetSettingsHandle().GetHandle(), value);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecSetImgThreshold(this.GetSettingsHandle().GetHandle(), value);
+                RecognitionHelper.ThrowIfError(result);
             }
         }
 
@@ -208,15 +210,15 @@ namespace ImageGear.Recognition
             {
                 ImGearRecResEnhancementMode mode = ImGearRecResEnhancementMode.NO;
 
-                int result = NativeRecognition.NativeApi.kRecGetImgResolEnhancement(this.GetSettingsHandle().GetHandle(), out mode);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecGetImgResolEnhancement(this.GetSettingsHandle().GetHandle(), out mode);
+                RecognitionHelper.ThrowIfError(result);
 
                 return mode;
             }
             set
             {
-                int result = NativeRecognition.NativeApi.kRecSetImgResolEnhancement(this.GetSettingsHandle().GetHandle(), value);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecSetImgResolEnhancement(this.GetSettingsHandle().GetHandle(), value);
+                RecognitionHelper.ThrowIfError(result);
             }
         }
 
@@ -231,15 +233,15 @@ namespace ImageGear.Recognition
                 // both directions.
                 int slope = 0;
 
-                int result = NativeRecognition.NativeApi.kRecGetImgSlope(this.GetSettingsHandle().GetHandle(), out slope);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecGetImgSlope(this.GetSettingsHandle().GetHandle(), out slope);
+                RecognitionHelper.ThrowIfError(result);
 
                 return slope;
             }
             set
             {
-                int result = NativeRecognition.NativeApi.kRecSetImgSlope(this.GetSettingsHandle().GetHandle(), value);
-                NativeHelpers.ErrorChecker.ThrowIfError(result);
+                int result = NativeRecognizer.kRecSetImgSlope(this.GetSettingsHandle().GetHandle(), value);
+                RecognitionHelper.ThrowIfError(result);
             }
         }
     }

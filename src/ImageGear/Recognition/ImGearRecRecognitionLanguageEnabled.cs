@@ -1,5 +1,7 @@
 using System;
 using ImageGear.Core;
+using Recognition.Interop;
+using App.Layout;
 
 namespace ImageGear.Recognition {
     /// <summary>
@@ -29,7 +31,7 @@ namespace ImageGear.Recognition {
         /// This shares the settings context passed in by the owner rather than the fresh context
         /// the base constructor creates, so changes here land on the same native settings.
         /// </summary>
-        internal ImGearRecRecognitionLanguageEnabled(Messages.NativeContext handle) {
+        internal ImGearRecRecognitionLanguageEnabled(NativeContext handle) {
             SetSettingsHandle(handle);
         }
 
@@ -38,17 +40,17 @@ namespace ImageGear.Recognition {
         /// ORs together the kind for every language whose mask slot is nonzero, and the result is
         /// NONE when no language is enabled.
         /// </summary>
-        internal new RecognitionBindings.OcrFlags GetSettingsHandle() {
-            RecognitionBindings.OcrFlags retValue = RecognitionBindings.OcrFlags.NONE;
+        internal new OcrFlags GetSettingsHandle() {
+            OcrFlags retValue = OcrFlags.NONE;
             // The mask is read through ImGearRecOutputManager.InstanceCount rather than the
             // settings context that the indexer uses.
             int error = FillLanguageFlags(out int[] mask);
-            RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+            RecognitionHelper.ThrowIfError(error);
             // The mask index is treated as the numeric value of ImGearRecLanguage, so this assumes
             // the enum values run 0..Length-1.
             for (int i = 0; i < mask.Length; i++) {
                 if (mask[i] != 0) {
-                    retValue |= RecognitionBindings.RecognitionSupport.GetOcrKindForLanguage((ImGearRecLanguage)i);
+                    retValue |= RecognitionSupport.GetOcrKindForLanguage((ImGearRecLanguage)i);
                 }
             }
             return retValue;
@@ -58,7 +60,7 @@ namespace ImageGear.Recognition {
             // There is one slot per enum member, so the array length tracks the ImGearRecLanguage
             // definition.
             mask = new int[Enum.GetValues(typeof(ImGearRecLanguage)).Length];
-            return Messages.NativeRecognizer.kRecGetLanguages(ImGearRecOutputManager.InstanceCount, mask);
+            return NativeRecognizer.kRecGetLanguages(ImGearRecOutputManager.InstanceCount, mask);
         }
 
         /// <summary>
@@ -69,9 +71,9 @@ namespace ImageGear.Recognition {
         public bool this[ImGearRecLanguage index] {
             get {
                 int[] mask = new int[Enum.GetValues(typeof(ImGearRecLanguage)).Length];
-                int error = Messages.NativeRecognizer.kRecGetLanguages(
+                int error = NativeRecognizer.kRecGetLanguages(
                     base.GetSettingsHandle().GetHandle(), mask);
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                RecognitionHelper.ThrowIfError(error);
                 // Negative enum values (for example -3) would index out of range here and throw
                 // IndexOutOfRangeException.
                 return mask[(int)index] != 0;
@@ -85,13 +87,13 @@ namespace ImageGear.Recognition {
                 // This is a read-modify-write, so every other language keeps its current state and
                 // only one slot changes.
                 int[] mask = new int[Enum.GetValues(typeof(ImGearRecLanguage)).Length];
-                int error = Messages.NativeRecognizer.kRecGetLanguages(
+                int error = NativeRecognizer.kRecGetLanguages(
                     base.GetSettingsHandle().GetHandle(), mask);
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                RecognitionHelper.ThrowIfError(error);
                 mask[(int)index] = value ? 1 : 0;
-                error = Messages.NativeRecognizer.kRecSetLanguages(
+                error = NativeRecognizer.kRecSetLanguages(
                     base.GetSettingsHandle().GetHandle(), mask);
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                RecognitionHelper.ThrowIfError(error);
             }
         }
 
@@ -101,9 +103,9 @@ namespace ImageGear.Recognition {
         public void DisableAll() {
             // A freshly allocated int array is all zeros, so every language is written as disabled
             // in one call.
-            int error = Messages.NativeRecognizer.kRecSetLanguages(base.GetSettingsHandle().GetHandle(), 
+            int error = NativeRecognizer.kRecSetLanguages(base.GetSettingsHandle().GetHandle(), 
                 new int[Enum.GetValues(typeof(ImGearRecLanguage)).Length]);
-            RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+            RecognitionHelper.ThrowIfError(error);
         }
     }
 }

@@ -4,6 +4,8 @@ using System.Collections.ObjectModel;
 using System.Text;
 using ImageGear.Core;
 using ImageGear.Recognition;
+using Recognition.Interop;
+using App.Layout;
 
 namespace ImageGear.Recognition {
     /// <summary>
@@ -133,15 +135,15 @@ namespace ImageGear.Recognition {
         /// <summary>
         /// The child objects are built after the handle is set, so they see the same context.
         /// </summary>
-        internal ImGearRecRecognitionSettings(Messages.NativeContext handle) {
+        internal ImGearRecRecognitionSettings(NativeContext handle) {
             SetSettingsHandle(handle);
             _languageEnabled = new ImGearRecRecognitionLanguageEnabled(handle);
             _userDictionary = new ImGearRecUserDictionary(handle);
             _spellingLanguages = new List<ImGearRecLanguage>();
             // With only the Asian OCR license, the enabled set is reduced to Japanese alone, since
             // other languages are not covered by that license.
-            if (RecognitionBindings.RecognitionSupport.IsFeatureLicensed(ImGearRecLicenseFeature.AsianOcr)
-                && !RecognitionBindings.RecognitionSupport.IsFeatureLicensed(ImGearRecLicenseFeature.Ocr)) {
+            if (RecognitionSupport.IsFeatureLicensed(ImGearRecLicenseFeature.AsianOcr)
+                && !RecognitionSupport.IsFeatureLicensed(ImGearRecLicenseFeature.Ocr)) {
                 _languageEnabled.DisableAll();
                 _languageEnabled[ImGearRecLanguage.JPN] = true;
             }
@@ -149,7 +151,7 @@ namespace ImageGear.Recognition {
             // changes.
             ImGearRecLanguage lang;
             int error =
-                Messages.NativeRecognizer.kRecGetFirstSpellLanguage(out lang);
+                NativeRecognizer.kRecGetFirstSpellLanguage(out lang);
             // Enumeration stops on the first nonzero error code, so a failure ends the list
             // quietly without throwing.
             while (error == 0) {
@@ -158,7 +160,7 @@ namespace ImageGear.Recognition {
                 if ((int)lang <= 118 && (int)lang >= -3) {
                     _spellingLanguages.Add(lang);
                 }
-                error = Messages.NativeRecognizer.kRecGetNextSpellLanguage(out lang);
+                error = NativeRecognizer.kRecGetNextSpellLanguage(out lang);
             }
         }
 
@@ -171,14 +173,14 @@ namespace ImageGear.Recognition {
         public bool CorrectionEnabled {
             get {
                 int on = 0;
-                int error = Messages.NativeRecognizer.kRecGetSpellCorrection(GetSettingsHandle().GetHandle(), out on);
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                int error = NativeRecognizer.kRecGetSpellCorrection(GetSettingsHandle().GetHandle(), out on);
+                RecognitionHelper.ThrowIfError(error);
                 return on != 0;
             }
             set {
-                int error = Messages.NativeRecognizer.kRecSetSpellCorrection
+                int error = NativeRecognizer.kRecSetSpellCorrection
                     (GetSettingsHandle().GetHandle(), value ? unchecked((int)0xFFFFFFFF) : 0);
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                RecognitionHelper.ThrowIfError(error);
             }
         }
 
@@ -190,15 +192,15 @@ namespace ImageGear.Recognition {
             get {
                 ImGearRecDecompositionMethod method =
                     ImGearRecDecompositionMethod.AUTO;
-                int error = Messages.NativeRecognizer.kRecGetDecompMethod
+                int error = NativeRecognizer.kRecGetDecompMethod
                     (GetSettingsHandle().GetHandle(), out method);
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                RecognitionHelper.ThrowIfError(error);
                 return method;
             }
             set {
-                int error = Messages.NativeRecognizer.kRecSetDecompMethod
+                int error = NativeRecognizer.kRecSetDecompMethod
                     (GetSettingsHandle().GetHandle(), value);
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                RecognitionHelper.ThrowIfError(error);
             }
         }
 
@@ -209,15 +211,15 @@ namespace ImageGear.Recognition {
         public bool DecompDetectNongriddedTablesEnabled {
             get {
                 int on = 0;
-                int error = Messages.NativeRecognizer.kRecGetNongriddedTableDetect
+                int error = NativeRecognizer.kRecGetNongriddedTableDetect
                     (GetSettingsHandle().GetHandle(), out on);
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                RecognitionHelper.ThrowIfError(error);
                 return on != 0;
             }
             set {
-                int error = Messages.NativeRecognizer.kRecSetNongriddedTableDetect
+                int error = NativeRecognizer.kRecSetNongriddedTableDetect
                     (GetSettingsHandle().GetHandle(), value ? unchecked((int)0xFFFFFFFF) : 0);
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                RecognitionHelper.ThrowIfError(error);
             }
         }
 
@@ -227,15 +229,15 @@ namespace ImageGear.Recognition {
         public bool DecompSingleColumnModeEnabled {
             get {
                 int on = 0;
-                int error = Messages.NativeRecognizer.kRecGetForceSingleColumn
+                int error = NativeRecognizer.kRecGetForceSingleColumn
                     (GetSettingsHandle().GetHandle(), out on);
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                RecognitionHelper.ThrowIfError(error);
                 return on != 0;
             }
             set {
-                int error = Messages.NativeRecognizer.kRecSetForceSingleColumn
+                int error = NativeRecognizer.kRecSetForceSingleColumn
                     (GetSettingsHandle().GetHandle(), value ? unchecked((int)0xFFFFFFFF) : 0);
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                RecognitionHelper.ThrowIfError(error);
             }
         }
 
@@ -245,15 +247,15 @@ namespace ImageGear.Recognition {
         public ImGearRecFillingMethod DefaultFillingMethod {
             get {
                 ImGearRecFillingMethod value;
-                int error = Messages.NativeRecognizer.kRecGetDefaultFillingMethod
+                int error = NativeRecognizer.kRecGetDefaultFillingMethod
                     (GetSettingsHandle().GetHandle(), out value);
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                RecognitionHelper.ThrowIfError(error);
                 return value;
             }
             set {
-                int error = Messages.NativeRecognizer.kRecSetDefaultFillingMethod
+                int error = NativeRecognizer.kRecSetDefaultFillingMethod
                     (GetSettingsHandle().GetHandle(), value);
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                RecognitionHelper.ThrowIfError(error);
             }
         }
 
@@ -263,15 +265,15 @@ namespace ImageGear.Recognition {
         public ImGearRecFilter DefaultFilter {
             get {
                 ImGearRecFilter value;
-                int error = Messages.NativeRecognizer.kRecGetDefaultFilter
+                int error = NativeRecognizer.kRecGetDefaultFilter
                     (GetSettingsHandle().GetHandle(), out value);
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                RecognitionHelper.ThrowIfError(error);
                 return value;
             }
             set {
-                int error = Messages.NativeRecognizer.kRecSetDefaultFilter
+                int error = NativeRecognizer.kRecSetDefaultFilter
                     (GetSettingsHandle().GetHandle(), value);
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                RecognitionHelper.ThrowIfError(error);
             }
         }
 
@@ -319,16 +321,16 @@ namespace ImageGear.Recognition {
                 // The native call is bounded by the 256-char capacity, so the returned value is at
                 // most that long.
                 StringBuilder value = new StringBuilder(256);
-                int error = Messages.NativeRecognizer.kRecGetFilterPlus
+                int error = NativeRecognizer.kRecGetFilterPlus
                     (GetSettingsHandle().GetHandle(), value, value.Capacity);
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                RecognitionHelper.ThrowIfError(error);
                 return value.ToString();
             }
             set {
                 // The whole string is replaced, so callers append with += to keep the existing
                 // entries.
-                int error = Messages.NativeRecognizer.kRecSetFilterPlus(GetSettingsHandle().GetHandle(), value);
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                int error = NativeRecognizer.kRecSetFilterPlus(GetSettingsHandle().GetHandle(), value);
+                RecognitionHelper.ThrowIfError(error);
             }
         }
 
@@ -366,16 +368,16 @@ namespace ImageGear.Recognition {
         public string LanguagesPlus {
             get {
                 StringBuilder value = new StringBuilder(256);
-                int error = Messages.NativeRecognizer.kRecGetLanguagesPlus
+                int error = NativeRecognizer.kRecGetLanguagesPlus
                     (GetSettingsHandle().GetHandle(), value, value.Capacity);
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                RecognitionHelper.ThrowIfError(error);
                 return value.ToString();
             }
             set {
                 // Setting a language that is not installed surfaces as an exception through
                 // ThrowIfError.
-                int error = Messages.NativeRecognizer.kRecSetLanguagesPlus(GetSettingsHandle().GetHandle(), value);
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                int error = NativeRecognizer.kRecSetLanguagesPlus(GetSettingsHandle().GetHandle(), value);
+                RecognitionHelper.ThrowIfError(error);
             }
         }
 
@@ -393,14 +395,14 @@ namespace ImageGear.Recognition {
         public bool SpellingEnabled {
             get {
                 int on;
-                int error = Messages.NativeRecognizer.kRecGetSpell(GetSettingsHandle().GetHandle(), out on);
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                int error = NativeRecognizer.kRecGetSpell(GetSettingsHandle().GetHandle(), out on);
+                RecognitionHelper.ThrowIfError(error);
                 return on != 0;
             }
             set {
-                int error = Messages.NativeRecognizer.kRecSetSpell(GetSettingsHandle().GetHandle(),
+                int error = NativeRecognizer.kRecSetSpell(GetSettingsHandle().GetHandle(),
                     value ? unchecked((int)0xFFFFFFFF) : 0);
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                RecognitionHelper.ThrowIfError(error);
             }
         }
 
@@ -411,9 +413,9 @@ namespace ImageGear.Recognition {
         public ImGearRecLanguage SpellingLanguage {
             get {
                 ImGearRecLanguage value;
-                int error = Messages.NativeRecognizer.kRecGetSpellLanguage
+                int error = NativeRecognizer.kRecGetSpellLanguage
                     (GetSettingsHandle().GetHandle(), out value);
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                RecognitionHelper.ThrowIfError(error);
                 // Out-of-range values from the engine are mapped to NO instead of being passed to
                 // callers.
                 if ((int)value >= 119 || (int)value < -3) {
@@ -425,17 +427,17 @@ namespace ImageGear.Recognition {
                 // The setter rejects the same range that the getter maps to NO. Valid values are
                 // -3..118.
                 if ((int)value >= 119) {
-                    ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARG,
+                    ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARGUMENT,
                         Resources.StringTable.GetString(1539843558));
                     return;
                 } else if ((int)value < -3) {
-                    ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARG,
+                    ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARGUMENT,
                         Resources.StringTable.GetString(1539843558));
                     return;
                 }
-                int error = Messages.NativeRecognizer.kRecSetSpellLanguage
+                int error = NativeRecognizer.kRecSetSpellLanguage
                     (GetSettingsHandle().GetHandle(), value);
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                RecognitionHelper.ThrowIfError(error);
             }
         }
 
@@ -458,14 +460,14 @@ namespace ImageGear.Recognition {
         public ImGearRecTradeoff Tradeoff {
             get {
                 ImGearRecTradeoff value;
-                int error = Messages.NativeRecognizer.kRecGetRMTradeoff
+                int error = NativeRecognizer.kRecGetRMTradeoff
                     (GetSettingsHandle().GetHandle(), out value);
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                RecognitionHelper.ThrowIfError(error);
                 return value;
             }
             set {
-                int error = Messages.NativeRecognizer.kRecSetRMTradeoff(GetSettingsHandle().GetHandle(), value);
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                int error = NativeRecognizer.kRecSetRMTradeoff(GetSettingsHandle().GetHandle(), value);
+                RecognitionHelper.ThrowIfError(error);
             }
         }
 
@@ -476,15 +478,15 @@ namespace ImageGear.Recognition {
         public string TrainingFilename {
             get {
                 StringBuilder value = new StringBuilder(256);
-                int error = Messages.NativeRecognizer.kRecGetTrainingFileName
+                int error = NativeRecognizer.kRecGetTrainingFileName
                     (GetSettingsHandle().GetHandle(), value, value.Capacity);
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                RecognitionHelper.ThrowIfError(error);
                 return value.ToString();
             }
             set {
-                int error = Messages.NativeRecognizer.kRecSetTrainingFileName
+                int error = NativeRecognizer.kRecSetTrainingFileName
                     (GetSettingsHandle().GetHandle(), value);
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                RecognitionHelper.ThrowIfError(error);
             }
         }
 
@@ -504,15 +506,15 @@ namespace ImageGear.Recognition {
                 // exactly one dictionary. The count of remaining characters is ignored.
                 StringBuilder value = new StringBuilder(64);
                 int charLeftInDictionary;
-                int error = Messages.NativeRecognizer.kRecGetVerticalDictionaries
+                int error = NativeRecognizer.kRecGetVerticalDictionaries
                     (GetSettingsHandle().GetHandle(), value, 1, out charLeftInDictionary);
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                RecognitionHelper.ThrowIfError(error);
                 return value.ToString();
             }
             set {
-                int error = Messages.NativeRecognizer.kRecSetVerticalDictionaries
+                int error = NativeRecognizer.kRecSetVerticalDictionaries
                     (GetSettingsHandle().GetHandle(), value, 1);
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                RecognitionHelper.ThrowIfError(error);
             }
         }
     }

@@ -1,3 +1,4 @@
+using Recognition.Interop;
 namespace ImageGear.Recognition {
     /// <summary>
     /// Represents base class for all objects which collect recognition settings.
@@ -22,13 +23,13 @@ namespace ImageGear.Recognition {
         /// This starts as an independent context, and derived classes replace it through
         /// SetSettingsHandle.
         /// </summary>
-        private Messages.NativeContext _xhandle;  // internal recognition handle
+        private NativeContext _xhandle;  // internal recognition handle
 
         internal ImGearRecSettingsCollectionObjectBase() {
-            _xhandle = new Messages.NativeContext();
+            _xhandle = new NativeContext();
         }
 
-        internal Messages.NativeContext GetSettingsHandle() {
+        internal NativeContext GetSettingsHandle() {
             return _xhandle;
         }
 
@@ -36,7 +37,7 @@ namespace ImageGear.Recognition {
         /// The handle is shared, not copied, so all objects given the same context act on the same
         /// native settings.
         /// </summary>
-        internal void SetSettingsHandle(Messages.NativeContext handle) {
+        internal void SetSettingsHandle(NativeContext handle) {
             _xhandle = handle;
         }
     }

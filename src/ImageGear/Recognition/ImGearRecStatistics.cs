@@ -1,3 +1,6 @@
+using Recognition.Interop;
+using App.Layout;
+using ImageHeaders;
 namespace ImageGear.Recognition {
     /// <summary>
     /// Represents recognition statistics.
@@ -14,7 +17,7 @@ namespace ImageGear.Recognition {
         private int _recognitionTime;
         private int _charRejected;        private int _wordCount;
 
-        internal ImGearRecStatistics(Messages.NativeContext handle) {
+        internal ImGearRecStatistics(NativeContext handle) {
             SetSettingsHandle(handle);
         }
 
@@ -23,9 +26,9 @@ namespace ImageGear.Recognition {
         /// statistics into the fields, so the properties are stale until it runs.
         /// </summary>
         internal new void GetSettingsHandle() {
-            NativeStructs.RecognitionStats stat = default(NativeStructs.RecognitionStats);
-            int error = Messages.NativeRecognizer.kRecGetStatistics(base.GetSettingsHandle().GetHandle(), ref stat);
-            RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+            RecognitionStats stat = default(RecognitionStats);
+            int error = NativeRecognizer.kRecGetStatistics(base.GetSettingsHandle().GetHandle(), ref stat);
+            RecognitionHelper.ThrowIfError(error);
             _charCount = stat.iChrNumber;
             _decompTime = stat.iDecompTime;
             _preProcTime = stat.iPreprocTime;

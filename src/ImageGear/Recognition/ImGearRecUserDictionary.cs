@@ -2,6 +2,9 @@ using System;
 using System.Collections;
 using System.Text;
 using ImageGear.Core;
+using Recognition.Interop;
+using App.Layout;
+using ImageHeaders;
 
 namespace ImageGear.Recognition {
     /// <summary>
@@ -60,7 +63,7 @@ namespace ImageGear.Recognition {
         /// _isLoaded tracks whether a dictionary is open. _isModified tracks whether maintenance
         /// mode has been opened on it.
         /// </summary>
-        private bool _isLoaded;        private bool _isModified;        internal ImGearRecUserDictionary(Messages.NativeContext handle) {
+        private bool _isLoaded;        private bool _isModified;        internal ImGearRecUserDictionary(NativeContext handle) {
             SetSettingsHandle(handle);
         }
         /// <summary>
@@ -75,9 +78,9 @@ namespace ImageGear.Recognition {
             if (_isModified) {
                 return;
             }
-            int error = Messages.NativeRecognizer.kRecOpenMaintenanceUD
+            int error = NativeRecognizer.kRecOpenMaintenanceUD
                 (base.GetSettingsHandle().GetHandle());
-            RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+            RecognitionHelper.ThrowIfError(error);
             _isModified = true;
         }
 
@@ -88,9 +91,9 @@ namespace ImageGear.Recognition {
         public bool Modified {
             get {
                 int isModified;
-                int error = Messages.NativeRecognizer.kRecGetUDState
+                int error = NativeRecognizer.kRecGetUDState
                     (base.GetSettingsHandle().GetHandle(), out isModified);
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                RecognitionHelper.ThrowIfError(error);
                 return isModified != 0;
             }
         }
@@ -104,9 +107,9 @@ namespace ImageGear.Recognition {
             // Maintenance mode is closed only if it was opened. If closing throws, both flags stay
             // set.
             if (_isModified) {
-                int error = Messages.NativeRecognizer.kRecCloseMaintenanceUD(
+                int error = NativeRecognizer.kRecCloseMaintenanceUD(
                     base.GetSettingsHandle().GetHandle());
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                RecognitionHelper.ThrowIfError(error);
                 _isModified = false;
             }
             _isLoaded = false;
@@ -130,13 +133,13 @@ namespace ImageGear.Recognition {
             int error = 0;
             // A null section is passed as a null pointer so that the engine picks its own default.
             if (defaultSectionName == null) {
-                error = Messages.NativeRecognizer.kRecSetUserDictionary(
+                error = NativeRecognizer.kRecSetUserDictionary(
                     base.GetSettingsHandle().GetHandle(), path, IntPtr.Zero);
             } else {
-                error = Messages.NativeRecognizer.kRecSetUserDictionary(
+                error = NativeRecognizer.kRecSetUserDictionary(
                     base.GetSettingsHandle().GetHandle(), path, defaultSectionName);
             }
-            RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+            RecognitionHelper.ThrowIfError(error);
             // The loaded flag is set only after a successful native call, so a failed Load leaves
             // the object unloaded.
             _isLoaded = true;
@@ -155,9 +158,9 @@ namespace ImageGear.Recognition {
             Close();
             // A null path asks for an empty new dictionary. A null section is marshalled as a
             // string here.
-            int error = Messages.NativeRecognizer.kRecSetUserDictionary(
+            int error = NativeRecognizer.kRecSetUserDictionary(
                 base.GetSettingsHandle().GetHandle(), (string)null, defaultSectionName);
-            RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+            RecognitionHelper.ThrowIfError(error);
             _isLoaded = true;
         }
         /// <summary>
@@ -167,9 +170,9 @@ namespace ImageGear.Recognition {
         public void Save(string path) {
             // Saving also requires a loaded dictionary and enters maintenance mode.
             CheckModified();
-            int error = Messages.NativeRecognizer.kRecSaveUD(
-                base.GetSettingsHandle().GetHandle(), path, NativeStructs.TextSource.TEXT);
-            RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+            int error = NativeRecognizer.kRecSaveUD(
+                base.GetSettingsHandle().GetHandle(), path, TextSource.TEXT);
+            RecognitionHelper.ThrowIfError(error);
         }
         /// <summary>
         /// Adds the specified item to dictionary. If item.IsRegExp is set to <c>true</c>, item is regular expression, otherwise not.
@@ -177,10 +180,10 @@ namespace ImageGear.Recognition {
         /// <param name="item">The item to add to dictionary.</param>
         public void AddItem(ImGearRecUDItem item) {
             CheckModified();
-            int error = Messages.NativeRecognizer.kRecAddItemUD(
+            int error = NativeRecognizer.kRecAddItemUD(
                 base.GetSettingsHandle().GetHandle(),
                 item.SectionName, item.ItemText, item.IsRegExp ? 1 : 0);
-            RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+            RecognitionHelper.ThrowIfError(error);
         }
         /// <summary>
         /// Deletes the specified item from dictionary. Item becomes regular expression if item.IsRegExp is set to <c>true</c>, otherwise not.
@@ -188,10 +191,10 @@ namespace ImageGear.Recognition {
         /// <param name="item">The item to delete from dictionary.</param>
         public void DeleteItem(ImGearRecUDItem item) {
             CheckModified();
-            int error = Messages.NativeRecognizer.kRecDeleteItemUD(
+            int error = NativeRecognizer.kRecDeleteItemUD(
                 base.GetSettingsHandle().GetHandle(),
                 item.SectionName, item.ItemText, item.IsRegExp ? 1 : 0);
-            RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+            RecognitionHelper.ThrowIfError(error);
         }
         /// <summary>
         /// Gets the list of all items in specified section name.
@@ -203,18 +206,18 @@ namespace ImageGear.Recognition {
             ArrayList array = new ArrayList();
             StringBuilder value = new StringBuilder(256);
             uint regExp;
-            int error = Messages.NativeRecognizer.kRecGetFirstItemUD(
+            int error = NativeRecognizer.kRecGetFirstItemUD(
                 base.GetSettingsHandle().GetHandle(),
                 sectionName, value, value.Capacity, out regExp);
             // The error is checked inside the loop so that only the end code stops cleanly. The
             // buffer is reused, so each value is copied out with ToString.
             while (error != NoMoreItems) {
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                RecognitionHelper.ThrowIfError(error);
                 // Items take the requested section name, not one read back from the engine.
                 ImGearRecUDItem item = new ImGearRecUDItem(sectionName, value.ToString(),
                     regExp != 0);
                 array.Add(item);
-                error = Messages.NativeRecognizer.kRecGetNextItemUD(
+                error = NativeRecognizer.kRecGetNextItemUD(
                     base.GetSettingsHandle().GetHandle(),
                     value, value.Capacity, out regExp);
             }
@@ -229,15 +232,15 @@ namespace ImageGear.Recognition {
             CheckModified();
             ArrayList array = new ArrayList();
             StringBuilder value = new StringBuilder(256);
-            int error = Messages.NativeRecognizer.kRecGetFirstSectionUD(
+            int error = NativeRecognizer.kRecGetFirstSectionUD(
                 base.GetSettingsHandle().GetHandle(),
                 value, value.Capacity);
             // This uses the same termination rule as GetItems. A dictionary with no sections gives
             // an empty array.
             while (error != NoMoreItems) {
-                RecognitionBindings.RecognitionHelper.ThrowIfError(error);
+                RecognitionHelper.ThrowIfError(error);
                 array.Add(value.ToString());
-                error = Messages.NativeRecognizer.kRecGetNextSectionUD(
+                error = NativeRecognizer.kRecGetNextSectionUD(
                     base.GetSettingsHandle().GetHandle(),
                     value, value.Capacity);
             }

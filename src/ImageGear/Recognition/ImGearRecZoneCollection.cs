@@ -3,6 +3,10 @@ using System.Collections;
 
 
 using ImageGear.Core;
+using Recognition.Interop;
+using App.Layout;
+using ImageHeaders;
+using Resources;
 
 namespace ImageGear.Recognition
 {
@@ -21,13 +25,13 @@ namespace ImageGear.Recognition
 		/// Held in a field so the delegate handed to the native engine stays reachable while zones
 		/// are in use; a local would leave the engine with nothing keeping it alive.
 		/// </summary>
-		private NativeRecognition.WordCheckCallback m_checkWordCallback;
+		private WordCheckCallback m_checkWordCallback;
 		/// <summary>
 		/// Managed mirror of the page's zones; edits here reach the engine only through SaveZones.
 		/// </summary>
 		private ArrayList m_zones = new ArrayList();
 
-		internal ImGearRecZoneCollection(NativeRecognition.NativeRecContext info, ImGearRecognition i)
+		internal ImGearRecZoneCollection(NativeContext info, ImGearRecognition i)
 		{
 			SetSettingsHandle(info);
 			IG = i;
@@ -53,40 +57,40 @@ namespace ImageGear.Recognition
 
 			int count;
 
-			int iApiRet = NativeRecognition.NativeApi.kRecGetZoneCount(m_page.GetSettingsHandle(), out count);
+			int iApiRet = NativeRecognizer.kRecGetZoneCount(m_page.GetSettingsHandle(), out count);
 
-			NativeHelpers.ErrorChecker.ThrowIfError(iApiRet);
+			RecognitionHelper.ThrowIfError(iApiRet);
 
 			// With no user zones on the page, falls back to the zones the engine found during OCR.
 			if (count == 0)
 			{
-				iApiRet = NativeRecognition.NativeApi.kRecCopyOCRZones(m_page.GetSettingsHandle());
+				iApiRet = NativeRecognizer.kRecCopyOCRZones(m_page.GetSettingsHandle());
 
-				NativeHelpers.ErrorChecker.ThrowIfError(iApiRet);
+				RecognitionHelper.ThrowIfError(iApiRet);
 
-				iApiRet = NativeRecognition.NativeApi.kRecGetZoneCount(m_page.GetSettingsHandle(), out count);
+				iApiRet = NativeRecognizer.kRecGetZoneCount(m_page.GetSettingsHandle(), out count);
 
-				NativeHelpers.ErrorChecker.ThrowIfError(iApiRet);
+				RecognitionHelper.ThrowIfError(iApiRet);
 			}
 
-			NativeFormats.ZoneInfo info = new NativeFormats.ZoneInfo();
+			ZoneInfo info = new ZoneInfo();
 
 			for (int i = 0; i < count; i++)
 			{
-				iApiRet = NativeRecognition.NativeApi.kRecGetZoneInfo(m_page.GetSettingsHandle(), NativeHelpers.NativeConstants.II_CURRENT, ref info, i);
+				iApiRet = NativeRecognizer.kRecGetZoneInfo(m_page.GetSettingsHandle(), ImageIndex.II_CURRENT, ref info, i);
 
-				NativeHelpers.ErrorChecker.ThrowIfError(iApiRet);
+				RecognitionHelper.ThrowIfError(iApiRet);
 
 				ImGearRecZone zone = new ImGearRecZone();
 
-				NativeHelpers.ErrorChecker.CopyFromNative(ref info.rectBBox, zone.Rect);
+				RecognitionHelper.CopyFromNative(ref info.rectBBox, zone.Rect);
 
 				zone.Type = info.zoneType;
 				zone.Checking = (ImGearRecZoneCheckingFlags)info.chk_control;
 				// Values outside the enum are replaced by the caller's method, so file loads come
 				// back as NO_OCR rather than an undefined value.
-				zone.FillingMethod = Enum.IsDefined(typeof(ImGearRecFillingMethod), info.fm) ? info.fm : method;
-				zone.RecognitionModule = Enum.IsDefined(typeof(ImGearRecRecognitionModule), info.rm) ? (ImGearRecRecognitionModule)info.rm : ImGearRecRecognitionModule.DEFAULT;
+				zone.FillingMethod = Enum.IsDefined(typeof(ImGearRecFillingMethod), info.FillingMethod) ? info.FillingMethod : method;
+				zone.RecognitionModule = Enum.IsDefined(typeof(ImGearRecRecognitionModule), info.RecognitionModule) ? (ImGearRecRecognitionModule)info.RecognitionModule : ImGearRecRecognitionModule.AUTO;
 				zone.Filter = info.filter;
 				zone.UserDictionarySection = info.chk_sect;
 
@@ -136,11 +140,11 @@ namespace ImageGear.Recognition
 		/// </summary>
 		internal void SaveZones()
 		{
-			int iApiRet = NativeRecognition.NativeApi.kRecDeleteAllZones(m_page.GetSettingsHandle());
+			int iApiRet = NativeRecognizer.kRecDeleteAllZones(m_page.GetSettingsHandle());
 
-			NativeHelpers.ErrorChecker.ThrowIfError(iApiRet);
+			RecognitionHelper.ThrowIfError(iApiRet);
 
-			NativeFormats.ZoneInfo recZoneInfo = new NativeFormats.ZoneInfo();
+			ZoneInfo recZoneInfo = new ZoneInfo();
 
 			// One delegate is shared by every zone that wants word checks; it is null when none
 			// does.
@@ -151,30 +155,30 @@ namespace ImageGear.Recognition
 				if (((ImGearRecZone)m_zones[i]).CheckWordIsUsed)
 				{
 					if (m_checkWordCallback == null)
-						m_checkWordCallback = new NativeRecognition.WordCheckCallback(this.OnCheckWord);
+						m_checkWordCallback = new WordCheckCallback(this.OnCheckWord);
 
-					recZoneInfo.chk_fn = m_checkWordCallback;
+					recZoneInfo.CheckFunction = m_checkWordCallback;
 				}
 				else
-					recZoneInfo.chk_fn = null;
+					recZoneInfo.CheckFunction = null;
 
 				ImGearRecZone zone = (ImGearRecZone)m_zones[i];
 
 				NormalizeRect(zone);
 
 				// Normalizing must come first, or an empty rectangle would be sent as-is.
-				NativeHelpers.ErrorChecker.CopyToNative(zone.Rect, ref recZoneInfo.rectBBox);
+				RecognitionHelper.CopyToNative(zone.Rect, ref recZoneInfo.rectBBox);
 
 				recZoneInfo.zoneType = zone.Type;
 				recZoneInfo.chk_control = (uint)zone.Checking;
-				recZoneInfo.fm = zone.FillingMethod;
-				recZoneInfo.rm = zone.RecognitionModule;
+				recZoneInfo.FillingMethod = zone.FillingMethod;
+				recZoneInfo.RecognitionModule = zone.RecognitionModule;
 				recZoneInfo.filter = zone.Filter;
 				recZoneInfo.chk_sect = zone.UserDictionarySection;
 
-				iApiRet = NativeRecognition.NativeApi.kRecInsertZone(m_page.GetSettingsHandle(), NativeHelpers.NativeConstants.II_CURRENT, ref recZoneInfo, i);
+				iApiRet = NativeRecognizer.kRecInsertZone(m_page.GetSettingsHandle(), ImageIndex.II_CURRENT, ref recZoneInfo, i);
 
-				NativeHelpers.ErrorChecker.ThrowIfError(iApiRet);
+				RecognitionHelper.ThrowIfError(iApiRet);
 			}
 		}
 
@@ -233,9 +237,9 @@ namespace ImageGear.Recognition
 			{
 				IG.SetNativeCallback(true);
 
-				int iApiRet = NativeRecognition.NativeApi.kRecDetectFillingMethod(base.GetSettingsHandle().GetSettingsHandle(), m_page.GetSettingsHandle(), IntPtr.Zero);
+				int iApiRet = NativeRecognizer.kRecDetectFillingMethod(base.GetSettingsHandle().GetHandle(), m_page.GetSettingsHandle(), IntPtr.Zero);
 
-				NativeHelpers.ErrorChecker.ThrowIfError(iApiRet);
+				RecognitionHelper.ThrowIfError(iApiRet);
 			}
 			finally
 			{
@@ -248,30 +252,30 @@ namespace ImageGear.Recognition
 
 		public void Locate()
 		{
-			NativeHelpers.ErrorChecker.TraceNote(NativeLookup.LabelTable.GetString(1539843582));
+			RecognitionHelper.TraceNote(StringTable.GetString(1539843582));
 
 			try
 			{
 				IG.SetNativeCallback(true);
 
-				int iApiRet = NativeRecognition.NativeApi.kRecDeleteAllZones(m_page.GetSettingsHandle());
+				int iApiRet = NativeRecognizer.kRecDeleteAllZones(m_page.GetSettingsHandle());
 
-				NativeHelpers.ErrorChecker.ThrowIfError(iApiRet);
+				RecognitionHelper.ThrowIfError(iApiRet);
 
-				iApiRet = NativeRecognition.NativeApi.kRecLocateZones(base.GetSettingsHandle().GetSettingsHandle(), m_page.GetSettingsHandle());
+				iApiRet = NativeRecognizer.kRecLocateZones(base.GetSettingsHandle().GetHandle(), m_page.GetSettingsHandle());
 
-				NativeHelpers.ErrorChecker.ThrowIfError(iApiRet);
+				RecognitionHelper.ThrowIfError(iApiRet);
 
-				iApiRet = NativeRecognition.NativeApi.kRecCopyOCRZones(m_page.GetSettingsHandle());
+				iApiRet = NativeRecognizer.kRecCopyOCRZones(m_page.GetSettingsHandle());
 
-				NativeHelpers.ErrorChecker.ThrowIfError(iApiRet);
+				RecognitionHelper.ThrowIfError(iApiRet);
 			}
 			finally
 			{
 				IG.SetNativeCallback(false);
 			}
 
-			NativeHelpers.ErrorChecker.TraceNote(NativeRecognition.NativeTexts.GetString(1539843569));
+			RecognitionHelper.TraceNote(StringTable.GetString(1539843569));
 
 			GetSettingsHandle();
 		}
@@ -282,34 +286,34 @@ namespace ImageGear.Recognition
 		/// </summary>
 		public void Locate(ImGearRectangle rect)
 		{
-			int iApiRet = NativeRecognition.NativeApi.kRecDeleteAllZones(m_page.GetSettingsHandle());
+			int iApiRet = NativeRecognizer.kRecDeleteAllZones(m_page.GetSettingsHandle());
 
-			NativeHelpers.ErrorChecker.ThrowIfError(iApiRet);
+			RecognitionHelper.ThrowIfError(iApiRet);
 
 			ImGearRectangle rcImage = new ImGearRectangle(m_page.Image.Width, m_page.Image.Height);
 
 			// Clips rect to the image so the seed zone never extends past the page.
 			rcImage.Intersect(rect);
 
-			NativeFormats.ZoneInfo info = new NativeFormats.ZoneInfo();
+			ZoneInfo info = new ZoneInfo();
 
-			NativeRecognition.NativeApi.kRecInitZone(ref info);
+			NativeRecognizer.kRecInitZone(ref info);
 
 			info.zoneType = ImGearRecZoneType.DOCUMENT;
 
-			NativeHelpers.ErrorChecker.CopyToNative(rcImage, ref info.rectBBox);
+			RecognitionHelper.CopyToNative(rcImage, ref info.rectBBox);
 
-			iApiRet = NativeRecognition.NativeApi.kRecInsertZone(m_page.GetSettingsHandle(), NativeHelpers.NativeConstants.II_CURRENT, ref info, 0);
+			iApiRet = NativeRecognizer.kRecInsertZone(m_page.GetSettingsHandle(), ImageIndex.II_CURRENT, ref info, 0);
 
-			NativeHelpers.ErrorChecker.ThrowIfError(iApiRet);
+			RecognitionHelper.ThrowIfError(iApiRet);
 
-			iApiRet = NativeRecognition.NativeApi.kRecLocateZones(base.GetSettingsHandle().GetSettingsHandle(), m_page.GetSettingsHandle());
+			iApiRet = NativeRecognizer.kRecLocateZones(base.GetSettingsHandle().GetHandle(), m_page.GetSettingsHandle());
 
-			NativeHelpers.ErrorChecker.ThrowIfError(iApiRet);
+			RecognitionHelper.ThrowIfError(iApiRet);
 
-			iApiRet = NativeRecognition.NativeApi.kRecCopyOCRZones(m_page.GetSettingsHandle());
+			iApiRet = NativeRecognizer.kRecCopyOCRZones(m_page.GetSettingsHandle());
 
-			NativeHelpers.ErrorChecker.ThrowIfError(iApiRet);
+			RecognitionHelper.ThrowIfError(iApiRet);
 
 			GetSettingsHandle();
 		}
@@ -320,9 +324,9 @@ namespace ImageGear.Recognition
 		/// </summary>
 		public void LoadFromFile(string path)
 		{
-			int iApiRet = NativeRecognition.NativeApi.kRecLoadZones(m_page.GetSettingsHandle(), path);
+			int iApiRet = NativeRecognizer.kRecLoadZones(m_page.GetSettingsHandle(), path);
 
-			NativeHelpers.ErrorChecker.ThrowIfError(iApiRet);
+			RecognitionHelper.ThrowIfError(iApiRet);
 
 			LoadZones(ImGearRecFillingMethod.NO_OCR);
 		}
@@ -334,9 +338,9 @@ namespace ImageGear.Recognition
 		{
 			SaveZones();
 
-			int iApiRet = NativeRecognition.NativeApi.kRecSaveZones(m_page.GetSettingsHandle(), path);
+			int iApiRet = NativeRecognizer.kRecSaveZones(m_page.GetSettingsHandle(), path);
 
-			NativeHelpers.ErrorChecker.ThrowIfError(iApiRet);
+			RecognitionHelper.ThrowIfError(iApiRet);
 		}
 	}
 }

@@ -1,3 +1,4 @@
+using Resources;
 #region Using directives
 
 using System;
@@ -8,7 +9,7 @@ using System.Threading;
 using ImageGear.Core;
 using ImageGear.Imaging;
 using ImageGear.Processing;
-using ImageGear.Formats.Pdf;
+using ImageGear.Formats.PDF;
 
 using System.Drawing;
 using System.Drawing.Text;
@@ -59,7 +60,7 @@ namespace ImageGear.Recognition {
 		/// Creates the recognition engine, optionally with its own native context.
 		/// </summary>
 		public ImGearRecognition(bool createUnique) {
-			Initialize(CoreMessages.GetString(1539843559), createUnique);
+			Initialize(StringTable.GetString(1539843559), createUnique);
 		}
 
 		/// <summary>
@@ -76,8 +77,8 @@ namespace ImageGear.Recognition {
 		/// </summary>
 		private static int refCount = 0;
 		private static object syncRoot = new object();
-		private static TransparentLicense licenseString = new TransparentLicense(Resources.StringTable.GetString(1539843568), CoreMessages.GetString(1539843568));
-		private static TransparentLicense licenseStringPlus = new TransparentLicense(Resources.StringTable.GetString(1539843569), CoreMessages.GetString(1539843568));
+		private static TransparentLicense licenseString = new TransparentLicense(Resources.StringTable.GetString(1539843568), StringTable.GetString(1539843568));
+		private static TransparentLicense licenseStringPlus = new TransparentLicense(Resources.StringTable.GetString(1539843569), StringTable.GetString(1539843568));
 
 		/// Sets up all of the internal information for the class
 		private void Initialize( string resourcePath, bool createUnique ) {
@@ -114,13 +115,13 @@ namespace ImageGear.Recognition {
 									writer.Write(buffer, 0, bytesRead);
 							}
 							RecognitionHelper.TraceNote("Resource DLL opened from:" + path);
-							returnCode = NativeRecognizer.kRecSetLicense(path, CoreMessages.GetString(1539843574));
+							returnCode = NativeRecognizer.kRecSetLicense(path, StringTable.GetString(1539843574));
 							RecognitionHelper.ThrowIfError(returnCode);
 
 							if( IsFeatureLicensed(ImGearRecLicenseFeature.FormattedOutput) ) {
 								returnCode = NativeRecognizer.RecInitPlus(Resources.LocalStringTable.GetString(1539843575), Resources.StringTable.GetString(1539843572));
 							} else {
-								returnCode = NativeRecognizer.kRecInit(CoreMessages.GetString(1539843575), StringDecoder.GetString(1539843561));
+								returnCode = NativeRecognizer.kRecInit(StringTable.GetString(1539843575), StringTable.GetString(1539843561));
 							}
 							// The temporary file is deleted only after initialisation has used it;
 							// an exception from kRecSetLicense leaves it behind.
@@ -184,7 +185,7 @@ namespace ImageGear.Recognition {
 						returnCode = NativeRecognizer.kRecQuit();
 					}
 					if( returnCode != 0 ) {
-						ImGearException.ThrowError(ImGearErrorCodes.RECOGNITION_ERROR, CoreMessages.GetString(1539843573));
+						ImGearException.ThrowError(ImGearErrorCodes.RECOGNITION_ERROR, StringTable.GetString(1539843573));
 					}
 				} else if( refCount > 1 && GetSettingsHandle() != null ) {
 					GetSettingsHandle().Dispose();
@@ -200,10 +201,10 @@ namespace ImageGear.Recognition {
 		/// Writes a binary page line by line into a native recognition image
 		private void ConvertBinaryPage( ImGearRasterPage page, out IntPtr pRecBitmap ) {
 			ImageHeader header = new ImageHeader();
-			header.Size.cx = (uint)page.DIB.Width;
-			header.Size.cy = (uint)page.DIB.Height;
-			header.DPI.cx = (uint)page.DIB.GetXResolution();
-			header.DPI.cy = (uint)page.DIB.GetYResolution();
+			header.Size.Width = (uint)page.DIB.Width;
+			header.Size.Height = (uint)page.DIB.Height;
+			header.DPI.Width = (uint)page.DIB.GetXResolution();
+			header.DPI.Height = (uint)page.DIB.GetYResolution();
 			// 0 leaves the line length to the engine; each line written below is ceil(width/8)
 			// bytes with no padding.
 			header.BytesPerLine = 0u;
@@ -282,13 +283,13 @@ namespace ImageGear.Recognition {
 						header.IsPalette = -1;
 						break;
 					default:
-						ImGearException.ThrowError(ImGearErrorCodes.UNSUPPORTED_FORMAT, CoreMessages.GetString(1539843570) + data.PixelFormat);
+						ImGearException.ThrowError(ImGearErrorCodes.UNSUPPORTED_FORMAT, StringTable.GetString(1539843570) + data.PixelFormat);
 						break;
 				}
-				header.Size.cx = (uint)data.Width;
-				header.Size.cy = (uint)data.Height;
-				header.DPI.cx = (uint)page.DIB.GetXResolution();
-				header.DPI.cy = (uint)page.DIB.GetYResolution();
+				header.Size.Width = (uint)data.Width;
+				header.Size.Height = (uint)data.Height;
+				header.DPI.Width = (uint)page.DIB.GetXResolution();
+				header.DPI.Height = (uint)page.DIB.GetYResolution();
 				header.BytesPerLine = (uint)data.Stride;
 				header.BitsPerPixel = (ushort)bitsPerPixel;
 
@@ -377,7 +378,7 @@ namespace ImageGear.Recognition {
 			if( page.DIB.GetXResolution() == 0 || page.DIB.GetYResolution() == 0 ) {
 				ImGearException.ThrowError(ImGearErrorCodes.STATE_ERROR);
 			}
-			RecognitionHelper.TraceNote(StringDecoder.GetString(1539843575));
+			RecognitionHelper.TraceNote(StringTable.GetString(1539843575));
 
 			// Bilevel micro DIBs are written line by line; every other image is rendered through
 			// GDI+ first.

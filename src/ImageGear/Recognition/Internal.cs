@@ -613,6 +613,7 @@ namespace ImageGear.Recognition
         FLOW,
         TABLE,
         GRAPHIC,
+        DOCUMENT,
         IGNORE = 4,
         VERTTEXT = 6,
         LEFTTEXT,

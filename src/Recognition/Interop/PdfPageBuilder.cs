@@ -154,7 +154,7 @@ internal sealed class PdfPageBuilder
 
         // Starting the read reports the buffer size needed for one row in bmiSize. Every row is
         // then read into that one buffer.
-        bytesLeft = NativeRecognizer.kRecStartReadImg(((ImGearRecSettingsCollectionObjectBase)page).GetSettingsHandle().GetSettingsHandle(), page.GetSettingsHandle(), ImageIndex.II_CURRENT, IntPtr.Zero, ImGearRecOrientationMode.NO, out bmiSize);
+        bytesLeft = NativeRecognizer.kRecStartReadImg(((ImGearRecSettingsCollectionObjectBase)page).GetSettingsHandle().GetHandle(), page.GetSettingsHandle(), ImageIndex.II_CURRENT, IntPtr.Zero, ImGearRecOrientationMode.NO, out bmiSize);
 
         RecognitionHelper.ThrowIfError(bytesLeft);
         
@@ -169,7 +169,7 @@ internal sealed class PdfPageBuilder
             for (int i = 0; i < Height; i++)
             {
                 // get a line of data
-                bytesLeft = NativeRecognizer.kRecReadImg(((ImGearRecSettingsCollectionObjectBase)page).GetSettingsHandle().GetSettingsHandle(), imagePtr);
+                bytesLeft = NativeRecognizer.kRecReadImg(((ImGearRecSettingsCollectionObjectBase)page).GetSettingsHandle().GetHandle(), imagePtr);
                 RecognitionHelper.ThrowIfError(bytesLeft);
                 
                 // copy it into the output
@@ -186,7 +186,7 @@ internal sealed class PdfPageBuilder
         finally
         {
             // free the resources
-            bytesLeft = NativeRecognizer.kRecStopReadImg(((ImGearRecSettingsCollectionObjectBase)page).GetSettingsHandle().GetSettingsHandle());
+            bytesLeft = NativeRecognizer.kRecStopReadImg(((ImGearRecSettingsCollectionObjectBase)page).GetSettingsHandle().GetHandle());
             if (imagePtr != IntPtr.Zero)
                 Marshal.FreeCoTaskMem(imagePtr);
         }
@@ -217,7 +217,7 @@ internal sealed class PdfPageBuilder
 
                 // find out whether the image has a palette
                 hasPalette = 0;
-                colorCount = NativeRecognizer.kRecIsImgPalette(((ImGearRecSettingsCollectionObjectBase)page).GetSettingsHandle().GetSettingsHandle(), page.GetSettingsHandle(), ImageIndex.II_CURRENT, out hasPalette);
+                colorCount = NativeRecognizer.kRecIsImgPalette(((ImGearRecSettingsCollectionObjectBase)page).GetSettingsHandle().GetHandle(), page.GetSettingsHandle(), ImageIndex.II_CURRENT, out hasPalette);
 
                 RecognitionHelper.ThrowIfError(colorCount);
 
@@ -262,7 +262,7 @@ internal sealed class PdfPageBuilder
                 ImageCS = new ImGearPDEColorSpace(new ImGearPDFAtom("DeviceRGB"));
                 break;
             default:
-                ImGearException.ThrowError(ImGearErrorCodes.INCOMPATIBLE_BITSPERPIXEL, StringDecoder.GetString(1539843553), bitsPerPixel);
+                ImGearException.ThrowError(ImGearErrorCodes.INCOMPATIBLE_BITSPERPIXEL, StringTable.GetString(1539843553), bitsPerPixel);
                 break;
         }
 
@@ -515,10 +515,10 @@ internal sealed class PdfPageBuilder
     {
         // The first two checks end a run at a line break or a divider, so a single run never spans
         // two lines.
-        if (((ushort)letters[index].Makeup & (ushort)ImGearRecLetterMakeupFlags.FLAG_CHR_DIV_LINE_FOLLOWS) != 0)
+        if (((ushort)letters[index].Makeup & (ushort)ImGearRecMakeupInfo.ENDOFCELL) != 0)
             return true;
 
-        if (((ushort)letters[index].Makeup & (ushort)ImGearRecLetterMakeupFlags.FLAG_CHR_END_OF_LINE) != 0)
+        if (((ushort)letters[index].Makeup & (ushort)ImGearRecMakeupInfo.ENDOFLINE) != 0)
             return true;
 
         // The last letter always ends a run. This check also stops the read of letters[index + 1]
@@ -589,11 +589,11 @@ internal sealed class PdfPageBuilder
         if (options.UseUnicodeText)
         {
             SerifFont = options.FontSerif == null ?
-                CreateCidFont(CoreMessages.GetString(1539843565), "Type0", "Utf8H") :
+                CreateCidFont(StringTable.GetString(1539843565), "Type0", "Utf8H") :
                 CreateCidFont(options.FontSerif.GetAttributes().Name.String,
                     options.FontSerif.GetAttributes().Type.String, "Utf8H");
             SansFont = options.FontSans == null ?
-                CreateCidFont(StringTable.GetString(1539843562), "Type0", StringDecoder.GetString(1539843564)) :
+                CreateCidFont(StringTable.GetString(1539843562), "Type0", StringTable.GetString(1539843564)) :
                 CreateCidFont(options.FontSans.GetAttributes().Name.String,
                     options.FontSans.GetAttributes().Type.String, "Utf8H");
             CourFont = options.FontCourier == null ?
@@ -604,11 +604,11 @@ internal sealed class PdfPageBuilder
         else
         {
             SerifFont = options.FontSerif == null ?
-                    CreateSystemFont(StringDecoder.GetString(1539843565), "WordProc") : options.FontSerif;
+                    CreateSystemFont(StringTable.GetString(1539843565), "WordProc") : options.FontSerif;
             SansFont = options.FontSans == null ?
-                CreateSystemFont(StringDecoder.GetString(1539843562), "WordProc") : options.FontSans;
+                CreateSystemFont(StringTable.GetString(1539843562), "WordProc") : options.FontSans;
             CourFont = options.FontCourier == null ?
-                CreateSystemFont(StringDecoder.GetString(1539843563), "WordProc") : options.FontCourier;
+                CreateSystemFont(StringTable.GetString(1539843563), "WordProc") : options.FontCourier;
         }
 
         // This converts image pixels to PDF points, at 72 points per inch. Example: at 300 dpi the
@@ -672,7 +672,7 @@ internal sealed class PdfPageBuilder
                 ptr.Language == ImGearRecLanguage.JPN)
             {
                 ImGearException.ThrowError(ImGearErrorCodes.CANT_USE_CJK_FONT,
-                   StringDecoder.GetString(1539843560), 0);
+                   StringTable.GetString(1539843560), 0);
             }
 
             //Who is in the group to be inserted?
@@ -710,7 +710,7 @@ internal sealed class PdfPageBuilder
                 ImGearPDEFont font = SerifFont;
 
                 // choose the correct font based on the characteristics
-                int chrType = ((ushort)ptr.FontAttribute & (int)(ImGearRecCharAttribFlags.FLAG_CHR_ATTRIB_FORM_PROPORTIONAL));
+                int chrType = ((ushort)ptr.FontAttribute & (int)(ImGearRecFontFlags.PROPORTIONAL));
                 // Letters not flagged as proportional use the fixed-pitch font, unless
                 // ForceProportional is set. Otherwise the sans-serif flag selects the sans font,
                 // and everything else falls back to serif.
@@ -718,7 +718,7 @@ internal sealed class PdfPageBuilder
                 {
                     font = CourFont;
                 }
-                else if (((ushort)ptr.FontAttribute & (int)(ImGearRecCharAttribFlags.FLAG_CHR_ATTRIB_TYPE_SANS_SERIF)) != 0)
+                else if (((ushort)ptr.FontAttribute & (int)(ImGearRecFontFlags.SANSSERIF)) != 0)
                 {
                     font = SansFont;
                 }
@@ -727,7 +727,7 @@ internal sealed class PdfPageBuilder
                 // used and check that the font can show the text.
                 if (options.UseUnicodeText)
                 {
-                    string textType = CoreMessages.GetString(1539843559);
+                    string textType = StringTable.GetString(1539843559);
                     if (font == SerifFont)
                     {
                         pdfSerif = true;
@@ -741,7 +741,7 @@ internal sealed class PdfPageBuilder
                     else if (font == CourFont)
                     {
                         pdfCourier = true;
-                        textType = CoreMessages.GetString(1539843563);
+                        textType = StringTable.GetString(1539843563);
                     }
 
                     // Characters the font cannot show only raise a warning. The text is still
