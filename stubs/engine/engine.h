@@ -31,6 +31,7 @@ constexpr int32_t IMG_DPI_ERR = (int32_t)2147796740u;
 constexpr int32_t IMG_INVALIDOP_ERR = (int32_t)2147796751u;
 constexpr int32_t IMG_NOMORE_WARN = 313101;
 constexpr int32_t CHR_NOMORE_WARN = 312067;
+constexpr int32_t NO_TXT_WARN = 313602;
 constexpr int32_t CHR_LANG_NOTFOUND_ERR = (int32_t)2147795722u;
 constexpr int32_t CHR_ILLEGALSETTING_ERR = (int32_t)2147795714u;
 constexpr int32_t CHR_ILLEGALCODE_ERR = (int32_t)2147795713u;

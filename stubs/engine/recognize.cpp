@@ -306,7 +306,8 @@ REC_API int32_t kRecRecognize(int32_t hROC, Image* image, void*) {
     image->ocrZones = blocks;
     countLetters(stats, letters);
     c->stats = stats;
-    return REC_OK;
+    // Like the engine, a page without any text is a warning, not an error.
+    return letters.empty() ? NO_TXT_WARN : REC_OK;
 }
 
 // Stores the text blocks of the page (or of its DOCUMENT zones) as the image's OCR zones.
