@@ -59,6 +59,7 @@ int32_t startOcr(int32_t hROC, const Image& image) {
         else api = new tesseract::TessBaseAPI;
         apiLanguages.clear();
         if (api->Init(tessdataDir().c_str(), langs.c_str(), tesseract::OEM_DEFAULT)) return CHR_LANG_NOTFOUND_ERR;
+        api->SetVariable("tessedit_do_invert", "0");  // read dark text on light ground only, as given
         apiLanguages = langs;
     }
     grey = greyPixels(image);
