@@ -223,15 +223,30 @@ public class PdfTests : EngineTest
     }
 
     [Fact]
-    public void CompressionItCannotWriteIsRefused()
+    public void CompressionItCannotWriteAndAsianLettersAreRefused()
     {
-        using ImGearRecognition recognition = StartLicensed();
-        using ImGearRecPage page = recognition.ImportPage(LoadImage("text-1bit.png"));
-        using ImGearPDFDocument document = new ImGearPDFDocument();
-        ImGearRecPDFOutputOptions options = new ImGearRecPDFOutputOptions { ImageCompression = (ImGearCompressions)99 };
+        using (ImGearRecognition recognition = StartLicensed())
+        using (ImGearRecPage page = recognition.ImportPage(LoadImage("text-1bit.png")))
+        using (ImGearPDFDocument document = new ImGearPDFDocument())
+        {
+            ImGearRecPDFOutputOptions options = new ImGearRecPDFOutputOptions { ImageCompression = (ImGearCompressions)99 };
+            ImGearException e = Assert.Throws<ImGearException>(() => page.CreatePDFPage(document, options));
+            Assert.Equal(ImGearErrorCodes.INCOMPATIBLE_COMPRESSION, e.ErrorCode);
+        }
 
-        ImGearException e = Assert.Throws<ImGearException>(() => page.CreatePDFPage(document, options));
-        Assert.Equal(ImGearErrorCodes.INCOMPATIBLE_COMPRESSION, e.ErrorCode);
+        // With the Asian licence alone the engine recognizes Japanese only, so the letters are Japanese.
+        ImGearLicense.Revoke(LicenseCode.InternationalOCR);
+        ImGearLicense.Grant(LicenseCode.AsianOCR);
+        ImGearLicense.SetEvaluation(false);
+        using (ImGearRecognition recognition = new ImGearRecognition())
+        using (ImGearRecPage page = recognition.ImportPage(LoadImage("text-24bit.png")))
+        using (ImGearPDFDocument document = new ImGearPDFDocument())
+        {
+            page.Recognize();
+            Assert.Equal(ImGearRecLanguage.JPN, page.GetLetters()[0].Language);
+            ImGearException e = Assert.Throws<ImGearException>(() => page.CreatePDFPage(document, null));
+            Assert.Equal(ImGearErrorCodes.CANT_USE_CJK_FONT, e.ErrorCode);
+        }
     }
 
     // The image of a new PDF page made from the raster page (no letters: not recognized).

@@ -9,7 +9,7 @@ using Licensing;
 namespace ImageGear19.Recognition.Tests;
 
 // Engine settings: recognition, preprocessing and module settings, settings files, the user
-// dictionary and engine errors. The machine has recognition data for English only.
+// dictionary and engine errors. The machine has recognition data for English and Japanese only.
 public class SettingsTests : EngineTest
 {
     private static void Refused(Action action, ImGearErrorCodes code)
@@ -125,9 +125,9 @@ public class SettingsTests : EngineTest
         Assert.True(modules[ImGearRecModule.API].Version > 0);
         Assert.Equal(ImGearRecErrorCodes.API_INIT_ERR, modules[ImGearRecModule.MTX].InitError);
         Assert.Equal(0, modules[ImGearRecModule.MTX].Version);
-        // No Chinese, Japanese or Korean recognition data is installed.
-        Assert.Equal(ImGearRecErrorCodes.API_MODULEMISSING_ERR, modules[ImGearRecModule.ASN].InitError);
-        Assert.Equal(0, modules[ImGearRecModule.ASN].Version);
+        // Japanese recognition data is installed, so the engine has the Asian module.
+        Assert.Equal(ImGearRecErrorCodes.REC_OK, modules[ImGearRecModule.ASN].InitError);
+        Assert.True(modules[ImGearRecModule.ASN].Version > 0);
 
         ImGearRecAsianSettings asian = modules.Asian;
         foreach (bool value in new[] { true, false })
