@@ -1,4 +1,3 @@
-using System;
 using ImageGear.Core;
 using Recognition.Interop;
 using App.Layout;
