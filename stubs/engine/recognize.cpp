@@ -163,7 +163,7 @@ uint16_t fontFlags(const tesseract::ResultIterator& it) {
     bool bold, italic, underlined, monospace, serif, smallcaps;
     int pointSize, fontId;
     if (!it.WordFontAttributes(&bold, &italic, &underlined, &monospace, &serif, &smallcaps, &pointSize, &fontId))
-        return FONT_PROPORTIONAL;
+        return 0;  // Tesseract gives no font details: no flags are claimed
     return (bold ? FONT_BOLD : FONT_NO_BOLD) | (italic ? FONT_ITALIC : FONT_NO_ITALIC) |
            (serif ? FONT_SERIF : FONT_SANSSERIF) | (monospace ? FONT_MONOSPACED : FONT_PROPORTIONAL) |
            (underlined ? FONT_UNDERLINE : 0) | (smallcaps ? FONT_SMALLCAPS : 0);

@@ -160,26 +160,31 @@ public class PdfTests : EngineTest
         page.Recognize();
         using ImGearPDFDocument document = new ImGearPDFDocument();
         using ImGearPDEFont serif = new ImGearPDEFont(Attributes("Times-Roman", "Type1"), 0, 255, null, null, null, null, 0, 0, 0);
+        using ImGearPDEFont courier = new ImGearPDEFont(Attributes("Courier", "Type1"), 0, 255, null, null, null, null, 0, 0, 0);
         ImGearRecPDFOutputOptions options = new ImGearRecPDFOutputOptions
         {
             VisibleText = true,
             ImageCompression = ImGearCompressions.DCTJPEG,
-            FontSerif = serif
+            FontSerif = serif,
+            FontCourier = courier
         };
 
         page.CreatePDFPage(document, options);
+        options.ForceProportional = true;
+        page.CreatePDFPage(document, options);
 
-        // The image comes first so that the visible text is drawn over it; the recognized
-        // letters are proportional serif, so every run uses the caller's serif font, which the
-        // caller still owns.
+        // The image comes first so that the visible text is drawn over it. Tesseract gives no font
+        // details, so no letter is marked proportional: the runs use the caller's fixed-pitch font,
+        // unless ForceProportional asks for the serif one. The caller still owns both fonts.
         ImGearPDEContent content = document.Pages[0].GetContent();
         ImGearPDEImage image = Assert.IsType<ImGearPDEImage>(content[0]);
         Assert.NotNull(Filter(image, "DCTDecode"));
         List<ImGearPDETextRun> runs = Runs(content);
         Assert.Equal(content.Count - 1, runs.Count);
         Assert.All(runs, r => Assert.Equal(0, r.State.RenderMode));
-        Assert.All(runs, r => Assert.Same(serif, r.Font));
-        Assert.False(serif.IsDisposed);
+        Assert.All(runs, r => Assert.Same(courier, r.Font));
+        Assert.All(Runs(document.Pages[1].GetContent()), r => Assert.Same(serif, r.Font));
+        Assert.False(serif.IsDisposed || courier.IsDisposed);
     }
 
     [Fact]
@@ -194,20 +199,20 @@ public class PdfTests : EngineTest
         letters.First(l => l.Code == ' ').Code = '\t';
         page.SetLetters(letters);
         using ImGearPDFDocument document = new ImGearPDFDocument();
-        using ImGearPDEFont serif = new ImGearPDEFont(Attributes("Times-Roman", "TrueType"), 0, 255, null, null, null, null, 0, 0, 0);
+        using ImGearPDEFont courier = new ImGearPDEFont(Attributes("Courier", "TrueType"), 0, 255, null, null, null, null, 0, 0, 0);
         List<ImGearErrorCodes> warnings = new List<ImGearErrorCodes>();
         Action<ImGearErrorCodes, string> onWarning = (code, text) => warnings.Add(code);
         ImGearWarning.Warning += onWarning;
         try
         {
-            page.CreatePDFPage(document, new ImGearRecPDFOutputOptions { UseUnicodeText = true, VisibleImage = false, FontSerif = serif });
+            page.CreatePDFPage(document, new ImGearRecPDFOutputOptions { UseUnicodeText = true, VisibleImage = false, FontCourier = courier });
         }
         finally
         {
             ImGearWarning.Warning -= onWarning;
         }
 
-        // The text is written as Unicode in a CID font made from the serif font's name and type,
+        // The text is written as Unicode in a CID font made from the fixed-pitch font's name and type,
         // embedded (ToUnicode, widths, subset); the tab is reported and still written.
         List<ImGearPDETextRun> runs = Runs(document.Pages[0].GetContent());
         Assert.Equal(new[] { ImGearErrorCodes.TEXT_NOT_REPRESENTABLE }, warnings);
@@ -215,7 +220,7 @@ public class PdfTests : EngineTest
         ImGearPDEFont font = runs[0].Font;
         Assert.All(runs, r => Assert.True(r.Unicode));
         Assert.All(runs, r => Assert.Same(font, r.Font));
-        Assert.Equal("Times-Roman", font.GetAttributes().Name.String);
+        Assert.Equal("Courier", font.GetAttributes().Name.String);
         Assert.Equal("TrueType", font.GetAttributes().Type.String);
         Assert.Equal("Utf8H", font.GetAttributes().Encoding.String);
         Assert.True(font.CreateFlags.HasFlag(ImGearPDEFontCreateFlags.TO_UNICODE));
