@@ -42,6 +42,10 @@ struct Session {
     uint32_t readRow = 0;
     std::unique_ptr<UserDict> dict;
 };
+// An integer setting of a collection, refused (STSMN_HANDLE_ERR) for an unknown collection.
+int32_t setInt(int32_t hROC, const char* key, int32_t value);
+int32_t getInt(int32_t hROC, const char* key, int32_t fallback, int32_t* value);
+
 Session& session(int32_t hROC);   // the caller has checked that the collection exists
 void dropSessions(int32_t hROC);  // hROC < 0: all of them
 

@@ -311,25 +311,21 @@ REC_API int32_t kRecSettingGetHandle(void*, const char* name, void** handle, int
 }
 
 REC_API int32_t kRecSettingGetInt(int32_t hROC, void* handle, int32_t* value) {
-    if (!findCollection(hROC)) return STSMN_HANDLE_ERR;
-    *value = getIntSetting(hROC, *(const std::string*)handle, 0);
-    return REC_OK;
+    return getInt(hROC, ((const std::string*)handle)->c_str(), 0, value);
 }
 
 REC_API int32_t kRecSettingSetInt(int32_t hROC, void* handle, int32_t value) {
-    if (!findCollection(hROC)) return STSMN_HANDLE_ERR;
-    setSetting(hROC, *(const std::string*)handle, std::to_string(value));
-    return REC_OK;
+    return setInt(hROC, ((const std::string*)handle)->c_str(), value);
 }
 
 // Integer settings with their defaults.
-static int32_t setInt(int32_t hROC, const char* key, int32_t value) {
+int32_t eng::setInt(int32_t hROC, const char* key, int32_t value) {
     if (!findCollection(hROC)) return STSMN_HANDLE_ERR;
     setSetting(hROC, key, std::to_string(value));
     return REC_OK;
 }
 
-static int32_t getInt(int32_t hROC, const char* key, int32_t fallback, int32_t* value) {
+int32_t eng::getInt(int32_t hROC, const char* key, int32_t fallback, int32_t* value) {
     if (!findCollection(hROC)) return STSMN_HANDLE_ERR;
     *value = getIntSetting(hROC, key, fallback);
     return REC_OK;

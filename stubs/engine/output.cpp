@@ -373,22 +373,17 @@ REC_API int32_t kRecConvertUnicode2CodePage(int32_t hROC, char16_t character, ui
     return REC_OK;
 }
 
-static int32_t setSymbol(int32_t hROC, const char* name, char16_t symbol) {
-    if (!findCollection(hROC)) return STSMN_HANDLE_ERR;
-    setSetting(hROC, name, std::to_string(symbol));
-    return REC_OK;
-}
-
 static int32_t getSymbol(int32_t hROC, const char* name, char16_t fallback, char16_t* symbol) {
-    if (!findCollection(hROC)) return STSMN_HANDLE_ERR;
     if (!symbol) return API_PARAMETER_ERR;
-    *symbol = (char16_t)getIntSetting(hROC, name, fallback);
-    return REC_OK;
+    int32_t value;
+    int32_t rc = getInt(hROC, name, fallback, &value);
+    *symbol = (char16_t)value;
+    return rc;
 }
 
-REC_API int32_t kRecSetMissingSymbol(int32_t hROC, char16_t symbol) { return setSymbol(hROC, "MissingSymbol", symbol); }
+REC_API int32_t kRecSetMissingSymbol(int32_t hROC, char16_t symbol) { return setInt(hROC, "MissingSymbol", symbol); }
 REC_API int32_t kRecGetMissingSymbol(int32_t hROC, char16_t* symbol) { return getSymbol(hROC, "MissingSymbol", '^', symbol); }
-REC_API int32_t kRecSetRejectionSymbol(int32_t hROC, char16_t symbol) { return setSymbol(hROC, "RejectionSymbol", symbol); }
+REC_API int32_t kRecSetRejectionSymbol(int32_t hROC, char16_t symbol) { return setInt(hROC, "RejectionSymbol", symbol); }
 REC_API int32_t kRecGetRejectionSymbol(int32_t hROC, char16_t* symbol) { return getSymbol(hROC, "RejectionSymbol", '~', symbol); }
 
 // ImGearRecDirectTextFormat: SimpleText 0, CommaSeparatedText 1, FormattedText 2, XmlWithCoordinates 4.
