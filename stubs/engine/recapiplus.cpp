@@ -211,11 +211,11 @@ REC_API int32_t RecGetOutputLevel(int32_t hROC, int32_t* level) {
     return REC_OK;
 }
 
-// A new empty document bound to its data file, which is written at once (docType is not used).
-REC_API int32_t RecCreateDoc(int32_t hROC, const char* path, void** handle, int32_t docType) {
+// A document bound to its data file: a new, empty one is written at once, an existing one is read.
+static int32_t bindDocument(const char* path, void** handle, bool create) {
     if (!path || !handle) return APIP_PARAM_ERR;
     Document* doc = new Document{path, {}};
-    int32_t err = saveDocument(*doc, path);
+    int32_t err = create ? saveDocument(*doc, path) : loadDocument(*doc, path);
     if (err != REC_OK) { delete doc; return err; }
     std::lock_guard<std::recursive_mutex> guard(lock);
     documents.insert(doc);
@@ -223,15 +223,13 @@ REC_API int32_t RecCreateDoc(int32_t hROC, const char* path, void** handle, int3
     return REC_OK;
 }
 
+// docType is not used.
+REC_API int32_t RecCreateDoc(int32_t hROC, const char* path, void** handle, int32_t docType) {
+    return bindDocument(path, handle, true);
+}
+
 REC_API int32_t RecOpenDoc(int32_t hROC, const char* path, void** handle) {
-    if (!path || !handle) return APIP_PARAM_ERR;
-    Document* doc = new Document{path, {}};
-    int32_t err = loadDocument(*doc, path);
-    if (err != REC_OK) { delete doc; return err; }
-    std::lock_guard<std::recursive_mutex> guard(lock);
-    documents.insert(doc);
-    *handle = doc;
-    return REC_OK;
+    return bindDocument(path, handle, false);
 }
 
 // Writes the document to path, or to its own data file when path is null.
