@@ -39,9 +39,9 @@ public class PdfTests : EngineTest
         // The page is the image's size in points.
         Assert.Single(document.Pages);
         double xScale = 72.0 / page.Image.XRes, yScale = 72.0 / page.Image.YRes;
-        ImGearRectangle media = document.Pages[0].GetMediaRect();
-        Assert.Equal((int)Math.Round(source.DIB.Width * xScale), media.Right);
-        Assert.Equal((int)Math.Round(source.DIB.Height * yScale), media.Top);
+        ImGearPDFFixedRect media = document.Pages[0].GetMediaRect();
+        Assert.Equal(Math.Round(source.DIB.Width * xScale), Points(media.Right));
+        Assert.Equal(Math.Round(source.DIB.Height * yScale), Points(media.Top));
 
         // One run a word and one a gap, holding every letter, hidden (drawn with render mode 3)
         // in the simple WinAnsi font; the image follows them.
@@ -59,15 +59,15 @@ public class PdfTests : EngineTest
         ImGearPDFFixedRect box = Box(content, "WORLD");
         Assert.InRange(Points(box.Left), w.Rect.Left * xScale - 1, w.Rect.Left * xScale);
         Assert.InRange(Points(box.Right), (d.Rect.Right + 1) * xScale - 1, (d.Rect.Right + 1) * xScale + 1.5);
-        Assert.InRange(Points(box.Bottom), media.Top - w.Baseline * yScale - 1, media.Top - w.Baseline * yScale + 1);
+        Assert.InRange(Points(box.Bottom), Points(media.Top) - w.Baseline * yScale - 1, Points(media.Top) - w.Baseline * yScale + 1);
         ImGearPDETextRun world = runs.First(r => r.Text == "WORLD");
         Assert.InRange(Points(world.Matrix.A) * 0.72, w.CapitalLetterHeight * yScale - 1, w.CapitalLetterHeight * yScale + 1);
 
         // The image covers the page, Flate-compressed, with the source's pixels in RGB order.
         ImGearPDEImage image = Assert.IsType<ImGearPDEImage>(content[content.Count - 1]);
         Assert.Equal(runs.Count + 1, content.Count);
-        Assert.Equal(media.Right, Points(image.Matrix.A));
-        Assert.Equal(media.Top, Points(image.Matrix.D));
+        Assert.Equal(Points(media.Right), Points(image.Matrix.A));
+        Assert.Equal(Points(media.Top), Points(image.Matrix.D));
         Assert.Equal(8, image.Attributes.BitsPerComponent);
         Assert.Equal("DeviceRGB", image.ColorSpace.Name.String);
         Assert.Equal(source.DIB.Width, Filter(image, "FlateDecode").DecodeParams.GetInt(new ImGearPDFAtom("Columns")));
@@ -138,7 +138,7 @@ public class PdfTests : EngineTest
 
         // The page keeps its size and gets only text, hidden, placed as the letters are on the image.
         Assert.Single(document.Pages);
-        Assert.Equal(612, target.GetMediaRect().Right);
+        Assert.Equal(612, Points(target.GetMediaRect().Right));
         ImGearPDEContent content = target.GetContent();
         Assert.All(Enumerable.Range(0, content.Count), i => Assert.IsType<ImGearPDEText>(content[i]));
         Assert.All(Runs(content), r => Assert.Equal(3, r.State.RenderMode));
@@ -225,6 +225,9 @@ public class PdfTests : EngineTest
         Assert.Equal("Utf8H", font.GetAttributes().Encoding.String);
         Assert.True(font.CreateFlags.HasFlag(ImGearPDEFontCreateFlags.TO_UNICODE));
         Assert.True(font.HasToUnicode && font.HasWidths && font.IsSubset);
+        // The CID font made for the page is released once it is embedded; the caller's font is not.
+        Assert.True(font.IsDisposed);
+        Assert.False(courier.IsDisposed);
     }
 
     [Fact]

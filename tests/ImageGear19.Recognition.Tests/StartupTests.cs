@@ -28,6 +28,19 @@ public class StartupTests : EngineTest
         // Stopping the engine dropped what it held, so a new start has the defaults again.
         using ImGearRecognition again = new ImGearRecognition();
         Assert.Equal(ImGearRecTradeoff.ACCURATE, again.Recognition.Tradeoff);
+
+        // An instance disposed twice, or one whose start was refused, gives back no reference it
+        // does not hold, so the engine keeps running for the live one with its settings.
+        again.Recognition.Tradeoff = ImGearRecTradeoff.FAST;
+        ImGearRecognition other = new ImGearRecognition();
+        other.Dispose();
+        other.Dispose();
+        ImGearLicense.Revoke(LicenseCode.InternationalOCR);
+        Assert.Throws<ImGearException>(() => new ImGearRecognition());
+        ImGearLicense.Grant(LicenseCode.InternationalOCR);
+        GC.Collect();
+        GC.WaitForPendingFinalizers();
+        Assert.Equal(ImGearRecTradeoff.FAST, again.Recognition.Tradeoff);
     }
 
     [Fact]

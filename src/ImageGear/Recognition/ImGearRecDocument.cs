@@ -75,7 +75,17 @@ namespace ImageGear.Recognition
 
             IntPtr dataPtr = IntPtr.Zero;
 			int code = NativeRecognizer.RecCreateDoc(ImGearRecOutputManager.InstanceCount, path, out dataPtr, 0);
-			RecognitionHelper.ThrowIfError(code);
+			try
+			{
+				RecognitionHelper.ThrowIfError(code);
+			}
+			catch
+			{
+				// A temp file that no document holds is not left behind.
+				if (deleteOnClose)
+					File.Delete(path);
+				throw;
+			}
 
             return (new ImGearRecDocument(new NativeContext(), dataPtr, path, deleteOnClose));
         }

@@ -97,9 +97,8 @@ namespace ImageGear.Recognition {
 		/// The number of recognition modules that are available.
 		/// </summary>
 		public int								Count{
-			// Counts the enum names rather than the loaded list, so it can differ from the number
-			// of entries the int indexer accepts.
-			get{ return System.Enum.GetNames(typeof(ImGearRecModule)).Length; }
+			// Counts the loaded list, so it is the number of entries the int indexer accepts.
+			get{ return modules.Count; }
 		}
 		/// <summary>
 		/// Returns the settings object array index.

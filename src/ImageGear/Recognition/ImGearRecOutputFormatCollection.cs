@@ -60,9 +60,17 @@ namespace ImageGear.Recognition
                     info = new ModuleInfo();
 
                     result = NativeRecognizer.RecGetOutputFormatInfo(name, out info);
-                    // A failure here throws out of the loop and leaves the formats added so far in
-                    // the list, so later calls see a partial collection.
-                    RecognitionHelper.ThrowIfError(result);
+                    // A failure here throws out of the loop and empties the list, so the next call
+                    // enumerates again.
+                    try
+                    {
+                        RecognitionHelper.ThrowIfError(result);
+                    }
+                    catch
+                    {
+                        this.formats.Clear();
+                        throw;
+                    }
 
                     ImGearRecOutputFormat outputFormat = new ImGearRecOutputFormat(name, info.Ext);
                     this.formats.Add(outputFormat);

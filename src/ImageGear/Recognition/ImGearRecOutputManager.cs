@@ -78,7 +78,17 @@ namespace ImageGear.Recognition
             }
             IntPtr documentHandle = IntPtr.Zero;
             int result = NativeRecognizer.RecCreateDoc(this.GetSettingsHandle().GetHandle(), filePath, out documentHandle, 0);
-            RecognitionHelper.ThrowIfError(result);
+            try
+            {
+                RecognitionHelper.ThrowIfError(result);
+            }
+            catch
+            {
+                // A temporary file that no document holds is not left behind.
+                if (isTemporary)
+                    File.Delete(filePath);
+                throw;
+            }
 
             return (new ImGearRecDocument(this.GetSettingsHandle(), documentHandle, filePath, isTemporary));
         }

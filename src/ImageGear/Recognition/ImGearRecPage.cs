@@ -78,9 +78,11 @@ namespace ImageGear.Recognition
                         RecognitionHelper.TraceNote(StringTable.GetString(1539843554));
 
                         int result = NativeRecognizer.kRecFreeImg(pageHandle);
-                        // This can throw from the finalizer path too. If it does, disposed stays
-                        // false and the handle is kept, so a later call tries again.
-                        RecognitionHelper.ThrowIfError(result);
+                        // Only Dispose throws, since an exception from the finalizer would end the
+                        // process. If it does, disposed stays false and the handle is kept, so a
+                        // later call tries again.
+                        if (disposing)
+                            RecognitionHelper.ThrowIfError(result);
 
                         pageHandle = IntPtr.Zero;
                         this.ownsHandle = false;

@@ -128,14 +128,14 @@ namespace ImageGear.Recognition {
         /// </value>
         public bool CheckWordIsUsed { get { return _checkword != null; } }
         /// <summary>
-        /// The field is read twice, so a concurrent clear between the check and the call could
-        /// leave it null.
+        /// The field is read once, so a concurrent clear cannot leave the call with null.
         /// </summary>
         internal void RaiseCheckWord(ImGearRecCheckWordEventArgs args) {
-            if (_checkword == null) {
+            ImGearRecCheckWordEventHandler checkword = _checkword;
+            if (checkword == null) {
                 return;
             }
-            _checkword(this, args);
+            checkword(this, args);
         }
         /// <summary>
         /// Clears out the <see cref="ImGearRecZone.CheckWord"/> event.

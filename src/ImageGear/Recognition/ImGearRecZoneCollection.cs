@@ -307,7 +307,16 @@ namespace ImageGear.Recognition
 
 			RecognitionHelper.ThrowIfError(iApiRet);
 
-			iApiRet = NativeRecognizer.kRecLocateZones(base.GetSettingsHandle().GetHandle(), m_page.GetSettingsHandle());
+			try
+			{
+				IG.SetNativeCallback(true);
+
+				iApiRet = NativeRecognizer.kRecLocateZones(base.GetSettingsHandle().GetHandle(), m_page.GetSettingsHandle());
+			}
+			finally
+			{
+				IG.SetNativeCallback(false);
+			}
 
 			RecognitionHelper.ThrowIfError(iApiRet);
 

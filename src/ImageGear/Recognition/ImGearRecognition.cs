@@ -77,6 +77,8 @@ namespace ImageGear.Recognition {
 		/// </summary>
 		private static int refCount = 0;
 		private static object syncRoot = new object();
+		/// True while this instance holds one of the references in refCount.
+		private bool counted = false;
 		private static TransparentLicense licenseString = new TransparentLicense(Resources.StringTable.GetString(1539843568), StringTable.GetString(1539843568));
 		private static TransparentLicense licenseStringPlus = new TransparentLicense(Resources.StringTable.GetString(1539843569), StringTable.GetString(1539843568));
 
@@ -137,6 +139,7 @@ namespace ImageGear.Recognition {
 				// Incremented only after a successful start, so a failed first start leaves the
 				// count at 0 and the next instance retries.
 				refCount++;
+				counted = true;
 			}
 
 			if( createUnique ) {
@@ -173,6 +176,10 @@ namespace ImageGear.Recognition {
 		private void Dispose(bool disposing) {
 			RecognitionHelper.TraceNote(String.Format(Resources.StringTable.GetString(1539843573), disposing.ToString()));
 			lock(syncRoot) {
+				// Only an instance that was counted and not yet disposed gives its reference back.
+				if( !counted ) {
+					return;
+				}
 				// The last instance detaches the progress callback and shuts down the engine; the
 				// Plus or standard quit must match the initialisation path.
 				if( refCount == 1 ) {
@@ -190,10 +197,11 @@ namespace ImageGear.Recognition {
 				} else if( refCount > 1 && GetSettingsHandle() != null ) {
 					GetSettingsHandle().Dispose();
 				}
-				// Guards against going below zero when Dispose and the finaliser both run.
+				// Guards against going below zero.
 				if( refCount > 0 ) {
 					refCount--;
 				}
+				counted = false;
 				RecognitionHelper.TraceNote(Resources.StringTable.GetString(1539843571) + refCount);
 			}
 		}

@@ -407,9 +407,8 @@ internal sealed class PdfPageBuilder
                 parameters.PutInt(KeyName, false, height);
                 
                 KeyName.String = "BitsPerComponent";
-                // For 8 bits or fewer this writes 1. For 24 bits it writes 3, the number of bytes
-                // per pixel, not the 8 bits per component set in the image attributes.
-                parameters.PutInt(KeyName, false, (bitsPerPixel <= 8) ? 1 : bitsPerPixel / 8);
+                // The bits per component, as set in the image attributes: 8 for 24 bits.
+                parameters.PutInt(KeyName, false, (bitsPerPixel == 24) ? 8 : bitsPerPixel);
 
                 ImageFilter.DecodeParams = parameters;
                 ImageFilter.EncodeParams = parameters;
@@ -630,9 +629,9 @@ internal sealed class PdfPageBuilder
         }
         else
         {
-            //Calculate adjustment according to pdf page RECT
-            int pdf_Page_Width = pdfPage.GetMediaRect().Right - pdfPage.GetMediaRect().Left;
-            int pdf_Page_Height = pdfPage.GetMediaRect().Top - pdfPage.GetMediaRect().Bottom;
+            //Calculate adjustment according to pdf page RECT, whose fixed-point values are turned into points
+            int pdf_Page_Width = (int)ImGearPDF.FixedToDouble(pdfPage.GetMediaRect().Right - pdfPage.GetMediaRect().Left);
+            int pdf_Page_Height = (int)ImGearPDF.FixedToDouble(pdfPage.GetMediaRect().Top - pdfPage.GetMediaRect().Bottom);
             // On an existing page, the factors are rescaled so that the whole image maps onto that
             // page's media box, whatever its size. The page's own width and height then replace
             // the computed ones.
@@ -823,13 +822,13 @@ internal sealed class PdfPageBuilder
                 pdfPage.ReleaseContent();
 
                 // if we're not using user fonts, release them.
-                if (SerifFont != null && options.FontSerif == null)
+                if (SerifFont != null && SerifFont != options.FontSerif)
                     ((ImGearPDFObject)SerifFont).Dispose();
 
-                if (SansFont != null && options.FontSans == null)
+                if (SansFont != null && SansFont != options.FontSans)
                     ((ImGearPDFObject)SansFont).Dispose();
 
-                if (CourFont != null && options.FontCourier == null)
+                if (CourFont != null && CourFont != options.FontCourier)
                     ((ImGearPDFObject)CourFont).Dispose();
 
                 // release the content
