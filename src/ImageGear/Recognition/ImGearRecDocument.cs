@@ -130,7 +130,7 @@ namespace ImageGear.Recognition
             {
                 ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARGUMENT, Resources.LocalStringTable.GetString(1539843580), 0);
             }
-			int code = NativeRecognizer.RecInsertPage(GetSettingsHandle().GetHandle(), handle, page.GetSettingsHandle(), index);
+			int code = NativeRecognizer.RecInsertPage(GetSettingsHandle().GetHandle(), handle, page.GetHandle(), index);
 			RecognitionHelper.ThrowIfError(code);
 			// After insertion the document owns the page's native data, so the page is cleared to
 			// stop it from being used or freed again.
@@ -144,7 +144,7 @@ namespace ImageGear.Recognition
                 ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARGUMENT, Resources.StringTable.GetString(1539843524), 0);
             }
 
-			int code = NativeRecognizer.RecUpdatePage(GetSettingsHandle().GetHandle(), handle, index, page.GetSettingsHandle());
+			int code = NativeRecognizer.RecUpdatePage(GetSettingsHandle().GetHandle(), handle, index, page.GetHandle());
 			RecognitionHelper.ThrowIfError(code);
 			// As with InsertPage, the page cannot be used after it has been handed over.
 			page.SetHandle(IntPtr.Zero); // make page invalid

@@ -28,13 +28,13 @@ namespace ImageGear.Recognition
         }
 
         /// <summary>
-        /// This hides the base accessor, as in ImGearRecStatistics: it reads the image information
-        /// from the engine into the fields that the properties return.
+        /// Reads the image information from the engine into the fields that the properties return,
+        /// as in ImGearRecStatistics.
         /// </summary>
-        internal new void GetSettingsHandle()
+        internal void Refresh()
         {
             ImageHeader header = new ImageHeader();
-            int result = NativeRecognizer.kRecGetImgInfo(base.GetSettingsHandle().GetHandle(), page.GetSettingsHandle(), ImageIndex.II_CURRENT, ref header);
+            int result = NativeRecognizer.kRecGetImgInfo(base.GetSettingsHandle().GetHandle(), page.GetHandle(), ImageIndex.II_CURRENT, ref header);
             RecognitionHelper.ThrowIfError(result);
             width = (int)header.Size.Width;
             height = (int)header.Size.Height;
@@ -75,7 +75,7 @@ namespace ImageGear.Recognition
         {
             // The engine writes the palette as 256 RGB triples.
             byte[] palette = new byte[768];
-            int result = NativeRecognizer.kRecGetImgPalette(base.GetSettingsHandle().GetHandle(), page.GetSettingsHandle(), ImageIndex.II_CURRENT, palette);
+            int result = NativeRecognizer.kRecGetImgPalette(base.GetSettingsHandle().GetHandle(), page.GetHandle(), ImageIndex.II_CURRENT, palette);
             RecognitionHelper.ThrowIfError(result);
             ImGearRGBQuad[] entries = new ImGearRGBQuad[palette.Length / 3];
             for (int i = 0; i < entries.Length; i++)

@@ -303,7 +303,7 @@ namespace ImageGear.Recognition
             IntPtr[] pageHandles = new IntPtr[1];
             // A single page is wrapped in a one-element handle array so it uses the same native
             // call as the array overload.
-            pageHandles[0] = page.GetSettingsHandle();
+            pageHandles[0] = page.GetHandle();
 
             int result = NativeRecognizer.kRecConvert2DTXT(this.GetSettingsHandle().GetHandle(), pageHandles, pageHandles.Length, file);
             RecognitionHelper.ThrowIfError(result);
@@ -321,7 +321,7 @@ namespace ImageGear.Recognition
             pageHandles = new IntPtr[pages.Length];
 
             for (int index = 0; index < pages.Length; index++)
-                    pageHandles[index] = pages[index].GetSettingsHandle();
+                    pageHandles[index] = pages[index].GetHandle();
 
             int result = NativeRecognizer.kRecConvert2DTXT(this.GetSettingsHandle().GetHandle(), pageHandles, pageHandles.Length, file);
             RecognitionHelper.ThrowIfError(result);

@@ -44,7 +44,7 @@ namespace ImageGear.Recognition
             image.SetPage(this);
             zones.SetPage(this);
 
-            image.GetSettingsHandle();
+            image.Refresh();
         }
 
         // Private methods.
@@ -93,7 +93,7 @@ namespace ImageGear.Recognition
             }
         }
 
-        internal IntPtr GetSettingsHandle()
+        internal IntPtr GetHandle()
         {
             return pageHandle;
         }
@@ -312,7 +312,7 @@ namespace ImageGear.Recognition
                     }
                 }
 
-                this.Zones.GetSettingsHandle();
+                this.Zones.Refresh();
             }
             finally
             {
@@ -321,7 +321,7 @@ namespace ImageGear.Recognition
 
             RecognitionHelper.TraceNote(StringTable.GetString(1539843555));
 
-            this.statistics.GetSettingsHandle();
+            this.statistics.Refresh();
         }
 
         /// <summary>

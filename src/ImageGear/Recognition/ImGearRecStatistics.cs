@@ -9,8 +9,7 @@ namespace ImageGear.Recognition {
     public sealed class ImGearRecStatistics :
         ImGearRecSettingsCollectionObjectBase {
         /// <summary>
-        /// These values stay at zero until the hiding GetSettingsHandle refreshes them from the
-        /// engine.
+        /// These values stay at zero until Refresh reads them from the engine.
         /// </summary>
         private int _charCount;
         private int _decompTime;        private int _preProcTime;        private int _readingTime;
@@ -22,10 +21,10 @@ namespace ImageGear.Recognition {
         }
 
         /// <summary>
-        /// This hides the base accessor. It returns nothing and instead snapshots the native
-        /// statistics into the fields, so the properties are stale until it runs.
+        /// Snapshots the native statistics into the fields, so the properties are stale until it
+        /// runs.
         /// </summary>
-        internal new void GetSettingsHandle() {
+        internal void Refresh() {
             RecognitionStats stat = default(RecognitionStats);
             int error = NativeRecognizer.kRecGetStatistics(base.GetSettingsHandle().GetHandle(), ref stat);
             RecognitionHelper.ThrowIfError(error);

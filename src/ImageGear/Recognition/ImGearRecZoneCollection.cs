@@ -43,10 +43,9 @@ namespace ImageGear.Recognition
 		}
 
 		/// <summary>
-		/// Hides the base member; reloads the managed list from the page with the default filling
-		/// method.
+		/// Reloads the managed list from the page with the default filling method.
 		/// </summary>
-		internal new void GetSettingsHandle()
+		internal void Refresh()
 		{
 			LoadZones(ImGearRecFillingMethod.DEFAULT);
 		}
@@ -57,18 +56,18 @@ namespace ImageGear.Recognition
 
 			int count;
 
-			int iApiRet = NativeRecognizer.kRecGetZoneCount(m_page.GetSettingsHandle(), out count);
+			int iApiRet = NativeRecognizer.kRecGetZoneCount(m_page.GetHandle(), out count);
 
 			RecognitionHelper.ThrowIfError(iApiRet);
 
 			// With no user zones on the page, falls back to the zones the engine found during OCR.
 			if (count == 0)
 			{
-				iApiRet = NativeRecognizer.kRecCopyOCRZones(m_page.GetSettingsHandle());
+				iApiRet = NativeRecognizer.kRecCopyOCRZones(m_page.GetHandle());
 
 				RecognitionHelper.ThrowIfError(iApiRet);
 
-				iApiRet = NativeRecognizer.kRecGetZoneCount(m_page.GetSettingsHandle(), out count);
+				iApiRet = NativeRecognizer.kRecGetZoneCount(m_page.GetHandle(), out count);
 
 				RecognitionHelper.ThrowIfError(iApiRet);
 			}
@@ -77,7 +76,7 @@ namespace ImageGear.Recognition
 
 			for (int i = 0; i < count; i++)
 			{
-				iApiRet = NativeRecognizer.kRecGetZoneInfo(m_page.GetSettingsHandle(), ImageIndex.II_CURRENT, ref info, i);
+				iApiRet = NativeRecognizer.kRecGetZoneInfo(m_page.GetHandle(), ImageIndex.II_CURRENT, ref info, i);
 
 				RecognitionHelper.ThrowIfError(iApiRet);
 
@@ -140,7 +139,7 @@ namespace ImageGear.Recognition
 		/// </summary>
 		internal void SaveZones()
 		{
-			int iApiRet = NativeRecognizer.kRecDeleteAllZones(m_page.GetSettingsHandle());
+			int iApiRet = NativeRecognizer.kRecDeleteAllZones(m_page.GetHandle());
 
 			RecognitionHelper.ThrowIfError(iApiRet);
 
@@ -176,7 +175,7 @@ namespace ImageGear.Recognition
 				recZoneInfo.filter = zone.Filter;
 				recZoneInfo.chk_sect = zone.UserDictionarySection;
 
-				iApiRet = NativeRecognizer.kRecInsertZone(m_page.GetSettingsHandle(), ImageIndex.II_CURRENT, ref recZoneInfo, i);
+				iApiRet = NativeRecognizer.kRecInsertZone(m_page.GetHandle(), ImageIndex.II_CURRENT, ref recZoneInfo, i);
 
 				RecognitionHelper.ThrowIfError(iApiRet);
 			}
@@ -237,7 +236,7 @@ namespace ImageGear.Recognition
 			{
 				IG.SetNativeCallback(true);
 
-				int iApiRet = NativeRecognizer.kRecDetectFillingMethod(base.GetSettingsHandle().GetHandle(), m_page.GetSettingsHandle(), IntPtr.Zero);
+				int iApiRet = NativeRecognizer.kRecDetectFillingMethod(base.GetSettingsHandle().GetHandle(), m_page.GetHandle(), IntPtr.Zero);
 
 				RecognitionHelper.ThrowIfError(iApiRet);
 			}
@@ -247,7 +246,7 @@ namespace ImageGear.Recognition
 				IG.SetNativeCallback(false);
 			}
 
-			GetSettingsHandle();
+			Refresh();
 		}
 
 		public void Locate()
@@ -258,15 +257,15 @@ namespace ImageGear.Recognition
 			{
 				IG.SetNativeCallback(true);
 
-				int iApiRet = NativeRecognizer.kRecDeleteAllZones(m_page.GetSettingsHandle());
+				int iApiRet = NativeRecognizer.kRecDeleteAllZones(m_page.GetHandle());
 
 				RecognitionHelper.ThrowIfError(iApiRet);
 
-				iApiRet = NativeRecognizer.kRecLocateZones(base.GetSettingsHandle().GetHandle(), m_page.GetSettingsHandle());
+				iApiRet = NativeRecognizer.kRecLocateZones(base.GetSettingsHandle().GetHandle(), m_page.GetHandle());
 
 				RecognitionHelper.ThrowIfError(iApiRet);
 
-				iApiRet = NativeRecognizer.kRecCopyOCRZones(m_page.GetSettingsHandle());
+				iApiRet = NativeRecognizer.kRecCopyOCRZones(m_page.GetHandle());
 
 				RecognitionHelper.ThrowIfError(iApiRet);
 			}
@@ -277,7 +276,7 @@ namespace ImageGear.Recognition
 
 			RecognitionHelper.TraceNote(StringTable.GetString(1539843569));
 
-			GetSettingsHandle();
+			Refresh();
 		}
 
 		/// <summary>
@@ -286,7 +285,7 @@ namespace ImageGear.Recognition
 		/// </summary>
 		public void Locate(ImGearRectangle rect)
 		{
-			int iApiRet = NativeRecognizer.kRecDeleteAllZones(m_page.GetSettingsHandle());
+			int iApiRet = NativeRecognizer.kRecDeleteAllZones(m_page.GetHandle());
 
 			RecognitionHelper.ThrowIfError(iApiRet);
 
@@ -303,7 +302,7 @@ namespace ImageGear.Recognition
 
 			RecognitionHelper.CopyToNative(rcImage, ref info.rectBBox);
 
-			iApiRet = NativeRecognizer.kRecInsertZone(m_page.GetSettingsHandle(), ImageIndex.II_CURRENT, ref info, 0);
+			iApiRet = NativeRecognizer.kRecInsertZone(m_page.GetHandle(), ImageIndex.II_CURRENT, ref info, 0);
 
 			RecognitionHelper.ThrowIfError(iApiRet);
 
@@ -311,7 +310,7 @@ namespace ImageGear.Recognition
 			{
 				IG.SetNativeCallback(true);
 
-				iApiRet = NativeRecognizer.kRecLocateZones(base.GetSettingsHandle().GetHandle(), m_page.GetSettingsHandle());
+				iApiRet = NativeRecognizer.kRecLocateZones(base.GetSettingsHandle().GetHandle(), m_page.GetHandle());
 			}
 			finally
 			{
@@ -320,11 +319,11 @@ namespace ImageGear.Recognition
 
 			RecognitionHelper.ThrowIfError(iApiRet);
 
-			iApiRet = NativeRecognizer.kRecCopyOCRZones(m_page.GetSettingsHandle());
+			iApiRet = NativeRecognizer.kRecCopyOCRZones(m_page.GetHandle());
 
 			RecognitionHelper.ThrowIfError(iApiRet);
 
-			GetSettingsHandle();
+			Refresh();
 		}
 
 		/// <summary>
@@ -333,7 +332,7 @@ namespace ImageGear.Recognition
 		/// </summary>
 		public void LoadFromFile(string path)
 		{
-			int iApiRet = NativeRecognizer.kRecLoadZones(m_page.GetSettingsHandle(), path);
+			int iApiRet = NativeRecognizer.kRecLoadZones(m_page.GetHandle(), path);
 
 			RecognitionHelper.ThrowIfError(iApiRet);
 
@@ -347,7 +346,7 @@ namespace ImageGear.Recognition
 		{
 			SaveZones();
 
-			int iApiRet = NativeRecognizer.kRecSaveZones(m_page.GetSettingsHandle(), path);
+			int iApiRet = NativeRecognizer.kRecSaveZones(m_page.GetHandle(), path);
 
 			RecognitionHelper.ThrowIfError(iApiRet);
 		}

@@ -154,7 +154,7 @@ internal sealed class PdfPageBuilder
 
         // Starting the read reports the buffer size needed for one row in bmiSize. Every row is
         // then read into that one buffer.
-        bytesLeft = NativeRecognizer.kRecStartReadImg(((ImGearRecSettingsCollectionObjectBase)page).GetSettingsHandle().GetHandle(), page.GetSettingsHandle(), ImageIndex.II_CURRENT, IntPtr.Zero, ImGearRecOrientationMode.NO, out bmiSize);
+        bytesLeft = NativeRecognizer.kRecStartReadImg(page.GetSettingsHandle().GetHandle(), page.GetHandle(), ImageIndex.II_CURRENT, IntPtr.Zero, ImGearRecOrientationMode.NO, out bmiSize);
 
         RecognitionHelper.ThrowIfError(bytesLeft);
         
@@ -169,7 +169,7 @@ internal sealed class PdfPageBuilder
             for (int i = 0; i < Height; i++)
             {
                 // get a line of data
-                bytesLeft = NativeRecognizer.kRecReadImg(((ImGearRecSettingsCollectionObjectBase)page).GetSettingsHandle().GetHandle(), imagePtr);
+                bytesLeft = NativeRecognizer.kRecReadImg(page.GetSettingsHandle().GetHandle(), imagePtr);
                 RecognitionHelper.ThrowIfError(bytesLeft);
                 
                 // copy it into the output
@@ -186,7 +186,7 @@ internal sealed class PdfPageBuilder
         finally
         {
             // free the resources
-            bytesLeft = NativeRecognizer.kRecStopReadImg(((ImGearRecSettingsCollectionObjectBase)page).GetSettingsHandle().GetHandle());
+            bytesLeft = NativeRecognizer.kRecStopReadImg(page.GetSettingsHandle().GetHandle());
             if (imagePtr != IntPtr.Zero)
                 Marshal.FreeCoTaskMem(imagePtr);
         }
@@ -217,7 +217,7 @@ internal sealed class PdfPageBuilder
 
                 // find out whether the image has a palette
                 hasPalette = 0;
-                colorCount = NativeRecognizer.kRecIsImgPalette(((ImGearRecSettingsCollectionObjectBase)page).GetSettingsHandle().GetHandle(), page.GetSettingsHandle(), ImageIndex.II_CURRENT, out hasPalette);
+                colorCount = NativeRecognizer.kRecIsImgPalette(page.GetSettingsHandle().GetHandle(), page.GetHandle(), ImageIndex.II_CURRENT, out hasPalette);
 
                 RecognitionHelper.ThrowIfError(colorCount);
 
