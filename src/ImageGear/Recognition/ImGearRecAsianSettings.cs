@@ -13,9 +13,9 @@ namespace ImageGear.Recognition
     /// </summary>
     public sealed class ImGearRecAsianSettings : ImGearRecSettingsCollectionObjectBase
     {
-        internal ImGearRecAsianSettings(NativeContext ImGearRecSettings)
+        internal ImGearRecAsianSettings(NativeContext context)
         {
-            this.SetSettingsHandle(ImGearRecSettings);
+            this.SetSettingsHandle(context);
         }
 
         

@@ -18,12 +18,12 @@ namespace ImageGear.Recognition
         private bool deleteOnClose;
         private string dataFilePath;
         
-        internal ImGearRecDocument(NativeContext ImGearRecSettings, IntPtr dataPtr, string dataFilePath, bool deleteOnClose)
+        internal ImGearRecDocument(NativeContext context, IntPtr dataPtr, string dataFilePath, bool deleteOnClose)
         {
             this.handle = dataPtr;
             this.dataFilePath = dataFilePath;
             this.deleteOnClose = deleteOnClose;
-            this.SetSettingsHandle(ImGearRecSettings);
+            this.SetSettingsHandle(context);
         }
 
         [System.Obsolete("Use ImGearRecOutputManager.OpenDocument instead")]

@@ -6,8 +6,8 @@ namespace ImageGear.Recognition {
 	/// Settings specific to the MOR recognition module
 	/// </summary>
 	public sealed class ImGearRecMORSettings : ImGearRecSettingsCollectionObjectBase {
-		internal ImGearRecMORSettings(NativeContext pRecognition) {
-			SetSettingsHandle(pRecognition);
+		internal ImGearRecMORSettings(NativeContext context) {
+			SetSettingsHandle(context);
 		}
 		/// <summary>
 		/// Sets or gets whether the image being run through recognition is a faxed in image.

@@ -25,11 +25,11 @@ namespace ImageGear.Recognition {
 		/// <summary>
 		/// Constructs the ImGearRecModuleCollection from the specified native context
 		/// </summary>
-		/// <param name="pRecognition">Native context of the recognition engine</param>
-		internal ImGearRecModuleCollection(NativeContext pRecognition) {
-			SetSettingsHandle(pRecognition);
-			mor = new ImGearRecMORSettings(pRecognition);
-			asian = new ImGearRecAsianSettings(pRecognition);
+		/// <param name="context">Native context of the recognition engine</param>
+		internal ImGearRecModuleCollection(NativeContext context) {
+			SetSettingsHandle(context);
+			mor = new ImGearRecMORSettings(context);
+			asian = new ImGearRecAsianSettings(context);
 		}
 
 		/// <summary>

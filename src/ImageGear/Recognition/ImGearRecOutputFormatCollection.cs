@@ -25,7 +25,7 @@ namespace ImageGear.Recognition
         /// Returns true for any name in a fixed list of excluded format names; callers treat true
         /// as "not usable", so LoadFormats skips these names and the Format setter rejects them.
         /// </summary>
-        internal static bool IsKnownFormat(string format)
+        internal static bool IsExcludedFormat(string format)
         {
             if ((format == StringTable.GetString(1539843569)) || (format == StringTable.GetString(1539843582)) || (format == StringTable.GetString(1539843526)) || (format == StringTable.GetString(1539843578)) || (format == StringTable.GetString(1539843582)) || (format == StringTable.GetString(1539843583)) || (format == StringTable.GetString(1539843527)))
                 return (true);
@@ -54,7 +54,7 @@ namespace ImageGear.Recognition
                 String name = buffer.ToString();
                 // Excluded names are skipped without querying their info, so they never appear in
                 // the collection.
-                if (!IsKnownFormat(name)) // Ignore natively unsupported formats.
+                if (!IsExcludedFormat(name)) // Ignore natively unsupported formats.
                 {
                     ModuleInfo info;
                     info = new ModuleInfo();

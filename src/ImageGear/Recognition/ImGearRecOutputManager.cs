@@ -161,9 +161,9 @@ namespace ImageGear.Recognition
             }
             set
             {
-                // IsKnownFormat true means the name is excluded, so only names outside that list
-                // reach the native setter; excluded names throw INVALID_ARGUMENT.
-                if (!ImGearRecOutputFormatCollection.IsKnownFormat(value))
+                // Only names outside the excluded list reach the native setter; excluded names throw
+                // INVALID_ARGUMENT.
+                if (!ImGearRecOutputFormatCollection.IsExcludedFormat(value))
                 {
                     int result = NativeRecognizer.RecSetOutputFormat(this.GetSettingsHandle().GetHandle(), value);
                     RecognitionHelper.ThrowIfError(result);

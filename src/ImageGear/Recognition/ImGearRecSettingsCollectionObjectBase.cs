@@ -23,14 +23,14 @@ namespace ImageGear.Recognition {
         /// This starts as an independent context, and derived classes replace it through
         /// SetSettingsHandle.
         /// </summary>
-        private NativeContext _xhandle;  // internal recognition handle
+        private NativeContext _context;  // internal recognition handle
 
         internal ImGearRecSettingsCollectionObjectBase() {
-            _xhandle = new NativeContext();
+            _context = new NativeContext();
         }
 
         internal NativeContext GetSettingsHandle() {
-            return _xhandle;
+            return _context;
         }
 
         /// <summary>
@@ -38,7 +38,7 @@ namespace ImageGear.Recognition {
         /// native settings.
         /// </summary>
         internal void SetSettingsHandle(NativeContext handle) {
-            _xhandle = handle;
+            _context = handle;
         }
     }
 }

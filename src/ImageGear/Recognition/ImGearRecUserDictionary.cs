@@ -60,28 +60,28 @@ namespace ImageGear.Recognition {
         /// </summary>
         private const int NoMoreItems = 315403;
         /// <summary>
-        /// _isLoaded tracks whether a dictionary is open. _isModified tracks whether maintenance
-        /// mode has been opened on it.
+        /// _isLoaded tracks whether a dictionary is open. _isMaintenanceOpen tracks whether
+        /// maintenance mode has been opened on it.
         /// </summary>
-        private bool _isLoaded;        private bool _isModified;        internal ImGearRecUserDictionary(NativeContext handle) {
+        private bool _isLoaded;        private bool _isMaintenanceOpen;        internal ImGearRecUserDictionary(NativeContext handle) {
             SetSettingsHandle(handle);
         }
         /// <summary>
         /// Every edit or query needs a loaded dictionary and opens maintenance mode lazily once.
         /// Later calls skip reopening until Close.
         /// </summary>
-        private void CheckModified() {
+        private void OpenMaintenance() {
             if (!_isLoaded) {
                 ImGearException.ThrowError(ImGearErrorCodes.DICTIONARY_NOT_LOADED,
                     Resources.LocalStringTable.GetString(1539843561));
             }
-            if (_isModified) {
+            if (_isMaintenanceOpen) {
                 return;
             }
             int error = NativeRecognizer.kRecOpenMaintenanceUD
                 (base.GetSettingsHandle().GetHandle());
             RecognitionHelper.ThrowIfError(error);
-            _isModified = true;
+            _isMaintenanceOpen = true;
         }
 
         /// <summary>
@@ -106,11 +106,11 @@ namespace ImageGear.Recognition {
             }
             // Maintenance mode is closed only if it was opened. If closing throws, both flags stay
             // set.
-            if (_isModified) {
+            if (_isMaintenanceOpen) {
                 int error = NativeRecognizer.kRecCloseMaintenanceUD(
                     base.GetSettingsHandle().GetHandle());
                 RecognitionHelper.ThrowIfError(error);
-                _isModified = false;
+                _isMaintenanceOpen = false;
             }
             _isLoaded = false;
         }
@@ -169,7 +169,7 @@ namespace ImageGear.Recognition {
         /// <param name="path">The path of file.</param>
         public void Save(string path) {
             // Saving also requires a loaded dictionary and enters maintenance mode.
-            CheckModified();
+            OpenMaintenance();
             int error = NativeRecognizer.kRecSaveUD(
                 base.GetSettingsHandle().GetHandle(), path, TextSource.TEXT);
             RecognitionHelper.ThrowIfError(error);
@@ -179,7 +179,7 @@ namespace ImageGear.Recognition {
         /// </summary>
         /// <param name="item">The item to add to dictionary.</param>
         public void AddItem(ImGearRecUDItem item) {
-            CheckModified();
+            OpenMaintenance();
             int error = NativeRecognizer.kRecAddItemUD(
                 base.GetSettingsHandle().GetHandle(),
                 item.SectionName, item.ItemText, item.IsRegExp ? 1 : 0);
@@ -190,7 +190,7 @@ namespace ImageGear.Recognition {
         /// </summary>
         /// <param name="item">The item to delete from dictionary.</param>
         public void DeleteItem(ImGearRecUDItem item) {
-            CheckModified();
+            OpenMaintenance();
             int error = NativeRecognizer.kRecDeleteItemUD(
                 base.GetSettingsHandle().GetHandle(),
                 item.SectionName, item.ItemText, item.IsRegExp ? 1 : 0);
@@ -202,7 +202,7 @@ namespace ImageGear.Recognition {
         /// <param name="sectionName">Name of the section.</param>
         /// <returns>List of <see cref="ImGearRecUDItem"/>s in specified section.</returns>
         public ImGearRecUDItem[] GetItems(string sectionName) {
-            CheckModified();
+            OpenMaintenance();
             ArrayList array = new ArrayList();
             StringBuilder value = new StringBuilder(256);
             uint regExp;
@@ -229,7 +229,7 @@ namespace ImageGear.Recognition {
         /// </summary>
         /// <returns>List of section names.</returns>
         public string[] GetSections() {
-            CheckModified();
+            OpenMaintenance();
             ArrayList array = new ArrayList();
             StringBuilder value = new StringBuilder(256);
             int error = NativeRecognizer.kRecGetFirstSectionUD(

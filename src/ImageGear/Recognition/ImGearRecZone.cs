@@ -82,32 +82,32 @@ namespace ImageGear.Recognition {
             // A lock-free add retries the combine until no other thread has swapped the delegate
             // in between, so no concurrent subscription is lost.
             add { ImGearRecCheckWordEventHandler checkword;
-                ImGearRecCheckWordEventHandler wc;
-                ImGearRecCheckWordEventHandler value2;
+                ImGearRecCheckWordEventHandler original;
+                ImGearRecCheckWordEventHandler newHandler;
                 checkword = this._checkword;
                 do {
-                    wc = checkword;
-                    value2 = (ImGearRecCheckWordEventHandler)Delegate.Combine(wc,
+                    original = checkword;
+                    newHandler = (ImGearRecCheckWordEventHandler)Delegate.Combine(original,
                         value);
                     checkword = System.Threading.Interlocked.CompareExchange
                         (ref this._checkword,
-                        value2, wc);
-                } while (checkword != wc);
+                        newHandler, original);
+                } while (checkword != original);
             }
             // Removal uses the same compare-exchange loop. Removing a handler that was never added
             // leaves the list unchanged.
             remove { ImGearRecCheckWordEventHandler checkword;
-                ImGearRecCheckWordEventHandler wc;
-                ImGearRecCheckWordEventHandler value2;
+                ImGearRecCheckWordEventHandler original;
+                ImGearRecCheckWordEventHandler newHandler;
                 checkword = this._checkword;
                 do {
-                    wc = checkword;
-                    value2 = (ImGearRecCheckWordEventHandler)Delegate.Remove(wc,
+                    original = checkword;
+                    newHandler = (ImGearRecCheckWordEventHandler)Delegate.Remove(original,
                         value);
                     checkword = System.Threading.Interlocked.CompareExchange
                         (ref this._checkword,
-                        value2, wc);
-                } while (checkword != wc);
+                        newHandler, original);
+                } while (checkword != original);
             }
         }
 

@@ -19,7 +19,7 @@ namespace ImageGear.Recognition
 		/// Set by the constructor and never replaced; toggles the native callback around locate and
 		/// filling-method detection.
 		/// </summary>
-		private readonly ImGearRecognition IG;
+		private readonly ImGearRecognition recognition;
 		private ImGearRecPage m_page;
 		/// <summary>
 		/// Held in a field so the delegate handed to the native engine stays reachable while zones
@@ -31,10 +31,10 @@ namespace ImageGear.Recognition
 		/// </summary>
 		private ArrayList m_zones = new ArrayList();
 
-		internal ImGearRecZoneCollection(NativeContext info, ImGearRecognition i)
+		internal ImGearRecZoneCollection(NativeContext context, ImGearRecognition recognition)
 		{
-			SetSettingsHandle(info);
-			IG = i;
+			SetSettingsHandle(context);
+			this.recognition = recognition;
 		}
 
 		internal void SetPage(ImGearRecPage page)
@@ -234,7 +234,7 @@ namespace ImageGear.Recognition
 
 			try
 			{
-				IG.SetNativeCallback(true);
+				recognition.SetNativeCallback(true);
 
 				int iApiRet = NativeRecognizer.kRecDetectFillingMethod(base.GetSettingsHandle().GetHandle(), m_page.GetHandle(), IntPtr.Zero);
 
@@ -243,7 +243,7 @@ namespace ImageGear.Recognition
 			finally
 			{
 				// Runs even when detection throws, so the callback state is always reset.
-				IG.SetNativeCallback(false);
+				recognition.SetNativeCallback(false);
 			}
 
 			Refresh();
@@ -255,7 +255,7 @@ namespace ImageGear.Recognition
 
 			try
 			{
-				IG.SetNativeCallback(true);
+				recognition.SetNativeCallback(true);
 
 				int iApiRet = NativeRecognizer.kRecDeleteAllZones(m_page.GetHandle());
 
@@ -271,7 +271,7 @@ namespace ImageGear.Recognition
 			}
 			finally
 			{
-				IG.SetNativeCallback(false);
+				recognition.SetNativeCallback(false);
 			}
 
 			RecognitionHelper.TraceNote(StringTable.GetString(1539843569));
@@ -308,13 +308,13 @@ namespace ImageGear.Recognition
 
 			try
 			{
-				IG.SetNativeCallback(true);
+				recognition.SetNativeCallback(true);
 
 				iApiRet = NativeRecognizer.kRecLocateZones(base.GetSettingsHandle().GetHandle(), m_page.GetHandle());
 			}
 			finally
 			{
-				IG.SetNativeCallback(false);
+				recognition.SetNativeCallback(false);
 			}
 
 			RecognitionHelper.ThrowIfError(iApiRet);

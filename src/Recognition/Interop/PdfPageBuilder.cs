@@ -661,14 +661,14 @@ internal sealed class PdfPageBuilder
         string PageText = "";
         for (int i = 0; i < LetCnt; i++)
         {
-            ImGearRecLetter ptr = letters[i];
+            ImGearRecLetter letter = letters[i];
 
             //multibyte languages (chs, krn, cht and jpn) can't be
             //output on a PDF page.
-            if (ptr.Language == ImGearRecLanguage.CHS ||
-                ptr.Language == ImGearRecLanguage.CHT ||
-                ptr.Language == ImGearRecLanguage.KRN ||
-                ptr.Language == ImGearRecLanguage.JPN)
+            if (letter.Language == ImGearRecLanguage.CHS ||
+                letter.Language == ImGearRecLanguage.CHT ||
+                letter.Language == ImGearRecLanguage.KRN ||
+                letter.Language == ImGearRecLanguage.JPN)
             {
                 ImGearException.ThrowError(ImGearErrorCodes.CANT_USE_CJK_FONT,
                    StringTable.GetString(1539843560), 0);
@@ -681,10 +681,10 @@ internal sealed class PdfPageBuilder
             if (ChrCnt == 0)
             {
                 MinRect = new ImGearRectangle();
-                MinRect.Left = ptr.Rect.Left;
+                MinRect.Left = letter.Rect.Left;
             }
             //Collect Bottom for the string
-            MinRect.Bottom += ptr.Baseline;
+            MinRect.Bottom += letter.Baseline;
 
             ++ChrCnt;
 
@@ -692,7 +692,7 @@ internal sealed class PdfPageBuilder
             bInsert = IsEndOfRun(letters, i, LetCnt);
 
             // Add Letter
-            PageText += ptr.Code;
+            PageText += letter.Code;
 
             if (bInsert)
             {
@@ -704,12 +704,12 @@ internal sealed class PdfPageBuilder
                 // dividing by the run length gives their mean. Example: three letters with
                 // baselines 300, 302 and 304 give 906 / 3 = 302.
                 int py = (int)(pdf_Height - MinRect.Bottom * dpi_Height / PageText.Length + 0.5);
-                int width = (int)(dpi_Width * (ptr.Rect.Right - MinRect.Left + 1) + 1);
+                int width = (int)(dpi_Width * (letter.Rect.Right - MinRect.Left + 1) + 1);
 
                 ImGearPDEFont font = SerifFont;
 
                 // choose the correct font based on the characteristics
-                int chrType = ((ushort)ptr.FontAttribute & (int)(ImGearRecFontFlags.PROPORTIONAL));
+                int chrType = ((ushort)letter.FontAttribute & (int)(ImGearRecFontFlags.PROPORTIONAL));
                 // Letters not flagged as proportional use the fixed-pitch font, unless
                 // ForceProportional is set. Otherwise the sans-serif flag selects the sans font,
                 // and everything else falls back to serif.
@@ -717,7 +717,7 @@ internal sealed class PdfPageBuilder
                 {
                     font = CourFont;
                 }
-                else if (((ushort)ptr.FontAttribute & (int)(ImGearRecFontFlags.SANSSERIF)) != 0)
+                else if (((ushort)letter.FontAttribute & (int)(ImGearRecFontFlags.SANSSERIF)) != 0)
                 {
                     font = SansFont;
                 }
@@ -768,7 +768,7 @@ internal sealed class PdfPageBuilder
                 // CapitalLetterHeight is in image pixels. Dividing by YRes and scaling by 100
                 // turns it into a point size for the font. Example: 50 pixels at 300 dpi gives 50
                 // * 100 / 300 + 0.5, which is 17 after truncation.
-                int fontsize = (int)(ptr.CapitalLetterHeight * 100.0 / page.Image.YRes + 0.5);
+                int fontsize = (int)(letter.CapitalLetterHeight * 100.0 / page.Image.YRes + 0.5);
 
                 ImGearPDEText PageTextText = CreateText(PageText, font, fontsize,
                                     options.UseUnicodeText, px, py, width, !options.VisibleText);
