@@ -17,7 +17,7 @@ namespace App.Layout
 
         internal static void ThrowIfError(int errorCode) 
         {
-            if (errorCode.Equals(0)) return;
+            if (errorCode == 0) return;
             int result; int length = 0;
             result = NativeRecognizer.kRecGetErrorUIText(errorCode, 0, StringTable.GetString(1539843559), IntPtr.Zero, out length);
             ThrowIfError(result); 
@@ -28,7 +28,7 @@ namespace App.Layout
             if (message.Length > 2 && message.ToString().EndsWith(StringTable.GetString(1539843557)))
                 message.Length -= 2;
 
-            ImGearRecErrorCodes err = (ImGearRecErrorCodes)(uint)errorCode;
+            ImGearRecErrorCodes err = (ImGearRecErrorCodes)errorCode;
             string text = String.Format(StringTable.GetString(1539843554), err.ToString(), errorCode, message);
             try
             {

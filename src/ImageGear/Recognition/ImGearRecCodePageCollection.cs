@@ -63,7 +63,7 @@ namespace ImageGear.Recognition
             get
             {
                 this.InitializeCodePages();
-                return (int) _CodePages.Count;
+                return _CodePages.Count;
             }
         }
     }

@@ -267,8 +267,7 @@ namespace ImageGear.Recognition
                     current = current + Marshal.SizeOf(letter);
                 }
 
-                int letterCount = letters.Length;
-                int result = NativeRecognizer.kRecSetLetters(MatchStrength.LTS_FINAL, pageHandle, ImageIndex.II_CURRENT, buffer, letterCount);
+                int result = NativeRecognizer.kRecSetLetters(MatchStrength.LTS_FINAL, pageHandle, ImageIndex.II_CURRENT, buffer, letters.Length);
                 RecognitionHelper.ThrowIfError(result);
             }
             finally

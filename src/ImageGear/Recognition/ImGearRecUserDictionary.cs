@@ -159,7 +159,7 @@ namespace ImageGear.Recognition {
             // A null path asks for an empty new dictionary. A null section is marshalled as a
             // string here.
             int error = NativeRecognizer.kRecSetUserDictionary(
-                base.GetSettingsHandle().GetHandle(), (string)null, defaultSectionName);
+                base.GetSettingsHandle().GetHandle(), null, defaultSectionName);
             RecognitionHelper.ThrowIfError(error);
             _isLoaded = true;
         }

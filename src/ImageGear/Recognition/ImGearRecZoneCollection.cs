@@ -89,7 +89,7 @@ namespace ImageGear.Recognition
 				// Values outside the enum are replaced by the caller's method, so file loads come
 				// back as NO_OCR rather than an undefined value.
 				zone.FillingMethod = Enum.IsDefined(typeof(ImGearRecFillingMethod), info.FillingMethod) ? info.FillingMethod : method;
-				zone.RecognitionModule = Enum.IsDefined(typeof(ImGearRecRecognitionModule), info.RecognitionModule) ? (ImGearRecRecognitionModule)info.RecognitionModule : ImGearRecRecognitionModule.AUTO;
+				zone.RecognitionModule = Enum.IsDefined(typeof(ImGearRecRecognitionModule), info.RecognitionModule) ? info.RecognitionModule : ImGearRecRecognitionModule.AUTO;
 				zone.Filter = info.filter;
 				zone.UserDictionarySection = info.chk_sect;
 

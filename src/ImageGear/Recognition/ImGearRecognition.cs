@@ -397,8 +397,7 @@ namespace ImageGear.Recognition {
 			}
 
 			RecognitionHelper.TraceNote("Creating managed page for recognition.");
-			ImGearRecPage converted = new ImGearRecPage( GetSettingsHandle(), this, pRecBitmap );
-			return converted;
+			return new ImGearRecPage( GetSettingsHandle(), this, pRecBitmap );
 		}
 
 		/// <summary>

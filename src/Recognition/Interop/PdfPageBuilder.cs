@@ -116,7 +116,7 @@ internal sealed class PdfPageBuilder
             // The text state's horizontal scale is a percentage, so the target width divided by
             // the natural width is multiplied by 100. Example: a 200 unit box with 160 units of
             // natural text width gives 125.
-            double scaleFactor = (double)width / textBoxWidth * 100.0;
+            double scaleFactor = width / textBoxWidth * 100.0;
             TextState.Scale = ImGearPDF.DoubleToFixed(scaleFactor);
             if (hidden)
             {
@@ -127,8 +127,8 @@ internal sealed class PdfPageBuilder
             Text.RunSetState(0, TextState);
         }
         
-        ((ImGearPDFObject)csFill).Dispose();
-        ((ImGearPDFObject)gsStroke).Dispose();
+        csFill.Dispose();
+        gsStroke.Dispose();
         return Text;
     }
     //Extracts Unpaletted image data from the Recognition page
@@ -497,10 +497,10 @@ internal sealed class PdfPageBuilder
         PDEImage = new ImGearPDEImage(ImageAttributes, AspectMatrix, DeviceFlags, ImageCS, null, Filters, null, imageData);
 
         if (ImageCS != null)
-            ((ImGearPDFObject)ImageCS).Dispose();
+            ImageCS.Dispose();
 
         if (dict != null)
-            ((ImGearPDFObject)dict).Dispose();
+            dict.Dispose();
 
         return PDEImage;
     }
@@ -514,10 +514,10 @@ internal sealed class PdfPageBuilder
     {
         // The first two checks end a run at a line break or a divider, so a single run never spans
         // two lines.
-        if (((ushort)letters[index].Makeup & (ushort)ImGearRecMakeupInfo.ENDOFCELL) != 0)
+        if ((letters[index].Makeup & ImGearRecMakeupInfo.ENDOFCELL) != 0)
             return true;
 
-        if (((ushort)letters[index].Makeup & (ushort)ImGearRecMakeupInfo.ENDOFLINE) != 0)
+        if ((letters[index].Makeup & ImGearRecMakeupInfo.ENDOFLINE) != 0)
             return true;
 
         // The last letter always ends a run. This check also stops the read of letters[index + 1]
@@ -612,8 +612,8 @@ internal sealed class PdfPageBuilder
 
         // This converts image pixels to PDF points, at 72 points per inch. Example: at 300 dpi the
         // factor is 0.24, so a 2550 pixel wide image becomes 612 points.
-        dpi_Width = 72.0 / (double)xRes;
-        dpi_Height = 72.0 / (double)yRes;
+        dpi_Width = 72.0 / xRes;
+        dpi_Height = 72.0 / yRes;
 
         // Adding 0.5 before the int cast rounds to the nearest point instead of truncating.
         pdf_Width = (int)(page.Image.Width * dpi_Width + 0.5);
@@ -635,8 +635,8 @@ internal sealed class PdfPageBuilder
             // On an existing page, the factors are rescaled so that the whole image maps onto that
             // page's media box, whatever its size. The page's own width and height then replace
             // the computed ones.
-            dpi_Width *= (double)pdf_Page_Width / (double)pdf_Width;
-            dpi_Height *= (double)pdf_Page_Height / (double)pdf_Height;
+            dpi_Width *= (double)pdf_Page_Width / pdf_Width;
+            dpi_Height *= (double)pdf_Page_Height / pdf_Height;
 
             pdf_Width = pdf_Page_Width;
             pdf_Height = pdf_Page_Height;
@@ -645,8 +645,6 @@ internal sealed class PdfPageBuilder
         // Get the page content.
         ImGearPDEContent PageContent = pdfPage.GetContent();
 
-        // start of line, in image coords
-        ImGearPDFFixedPoint start = new ImGearPDFFixedPoint();
         // letters on this page
         ImGearRecLetter[] letters = page.GetLetters();
         // and the number of letters.
@@ -709,7 +707,7 @@ internal sealed class PdfPageBuilder
                 ImGearPDEFont font = SerifFont;
 
                 // choose the correct font based on the characteristics
-                int chrType = ((ushort)letter.FontAttribute & (int)(ImGearRecFontFlags.PROPORTIONAL));
+                int chrType = (int)(letter.FontAttribute & ImGearRecFontFlags.PROPORTIONAL);
                 // Letters not flagged as proportional use the fixed-pitch font, unless
                 // ForceProportional is set. Otherwise the sans-serif flag selects the sans font,
                 // and everything else falls back to serif.
@@ -717,7 +715,7 @@ internal sealed class PdfPageBuilder
                 {
                     font = CourFont;
                 }
-                else if (((ushort)letter.FontAttribute & (int)(ImGearRecFontFlags.SANSSERIF)) != 0)
+                else if ((letter.FontAttribute & ImGearRecFontFlags.SANSSERIF) != 0)
                 {
                     font = SansFont;
                 }
@@ -776,7 +774,7 @@ internal sealed class PdfPageBuilder
                 if (PageTextText != null)
                 {
                     PageContent.AddElement((int)ImGearPDEInsertElement.AT_END, PageTextText);
-                    ((ImGearPDFObject)PageTextText).Dispose();
+                    PageTextText.Dispose();
                 }
 
                 // Both the counter and the text buffer must be reset together. ChrCnt == 0 is what
@@ -795,12 +793,12 @@ internal sealed class PdfPageBuilder
                     // appears to put it before the text, so the text is drawn over the image.
                     if (options.VisibleText)
                     {
-                        placement = unchecked(ImGearPDEInsertElement.ABOVE_ALL);
+                        placement = ImGearPDEInsertElement.ABOVE_ALL;
                     }
                     if (PageImage != null)
                     {
                         PageContent.AddElement((int)placement, PageImage);//Append image
-                        ((ImGearPDFObject)PageImage).Dispose();
+                        PageImage.Dispose();
                         PageImage = null;
                     }
                 }
@@ -823,17 +821,17 @@ internal sealed class PdfPageBuilder
 
                 // if we're not using user fonts, release them.
                 if (SerifFont != null && SerifFont != options.FontSerif)
-                    ((ImGearPDFObject)SerifFont).Dispose();
+                    SerifFont.Dispose();
 
                 if (SansFont != null && SansFont != options.FontSans)
-                    ((ImGearPDFObject)SansFont).Dispose();
+                    SansFont.Dispose();
 
                 if (CourFont != null && CourFont != options.FontCourier)
-                    ((ImGearPDFObject)CourFont).Dispose();
+                    CourFont.Dispose();
 
                 // release the content
                 if (PageContent != null)
-                    ((ImGearPDFObject)PageContent).Dispose();
+                    PageContent.Dispose();
                 PageContent = null;
                 pdfPage = null;
             }
