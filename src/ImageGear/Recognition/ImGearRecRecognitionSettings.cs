@@ -155,9 +155,9 @@ namespace ImageGear.Recognition {
             // Enumeration stops on the first nonzero error code, so a failure ends the list
             // quietly without throwing.
             while (error == 0) {
-                // Only values in -3..118 are kept, which matches the range that SpellingLanguage
-                // accepts.
-                if ((int)lang <= 118 && (int)lang >= -3) {
+                // Only values from START to ZUL (-3..118) are kept, which matches the range that
+                // SpellingLanguage accepts.
+                if (lang <= ImGearRecLanguage.ZUL && lang >= ImGearRecLanguage.START) {
                     _spellingLanguages.Add(lang);
                 }
                 error = NativeRecognizer.kRecGetNextSpellLanguage(out lang);
@@ -418,19 +418,19 @@ namespace ImageGear.Recognition {
                 RecognitionHelper.ThrowIfError(error);
                 // Out-of-range values from the engine are mapped to NO instead of being passed to
                 // callers.
-                if ((int)value >= 119 || (int)value < -3) {
+                if (value > ImGearRecLanguage.ZUL || value < ImGearRecLanguage.START) {
                     value = ImGearRecLanguage.NO;
                 }
                 return value;
             }
             set {
-                // The setter rejects the same range that the getter maps to NO. Valid values are
-                // -3..118.
-                if ((int)value >= 119) {
+                // The setter rejects the same range that the getter maps to NO. Valid values run
+                // from START to ZUL (-3..118).
+                if (value > ImGearRecLanguage.ZUL) {
                     ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARGUMENT,
                         Resources.StringTable.GetString(1539843558));
                     return;
-                } else if ((int)value < -3) {
+                } else if (value < ImGearRecLanguage.START) {
                     ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARGUMENT,
                         Resources.StringTable.GetString(1539843558));
                     return;

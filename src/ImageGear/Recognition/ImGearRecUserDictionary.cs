@@ -58,7 +58,7 @@ namespace ImageGear.Recognition {
         /// This is the native code that ends section and item enumeration. Any other nonzero code
         /// is raised as an error.
         /// </summary>
-        private const int NoMoreItems = 315403;
+        private const int NoMoreItems = (int)ImGearRecErrorCodes.SPL_NOMORE_WARN;
         /// <summary>
         /// _isLoaded tracks whether a dictionary is open. _isMaintenanceOpen tracks whether
         /// maintenance mode has been opened on it.
