@@ -11,7 +11,9 @@ namespace ImageGear.Recognition {
         /// Abort is the only mutable field, so a handler can flag cancellation and the raiser reads
         /// it back after the event returns. Process and percent are fixed at construction.
         /// </summary>
-        private readonly ImGearRecProcess _process;      private readonly int              _percent;      private bool _abort;
+        private readonly ImGearRecProcess _process;
+        private readonly int _percent;
+        private bool _abort;
 
         /// <summary>
         /// Only the library constructs these arguments. The percent is stored as given, with no

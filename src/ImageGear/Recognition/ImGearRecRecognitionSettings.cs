@@ -130,7 +130,8 @@ namespace ImageGear.Recognition {
         /// These three members share the same native context as this settings object.
         /// </summary>
         private readonly ImGearRecRecognitionLanguageEnabled    _languageEnabled;
-        private readonly List<ImGearRecLanguage>                _spellingLanguages;        private readonly ImGearRecUserDictionary                _userDictionary;
+        private readonly List<ImGearRecLanguage>                _spellingLanguages;
+        private readonly ImGearRecUserDictionary                _userDictionary;
 
         /// <summary>
         /// The child objects are built after the handle is set, so they see the same context.

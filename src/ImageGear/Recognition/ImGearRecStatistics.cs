@@ -12,9 +12,12 @@ namespace ImageGear.Recognition {
         /// These values stay at zero until Refresh reads them from the engine.
         /// </summary>
         private int _charCount;
-        private int _decompTime;        private int _preProcTime;        private int _readingTime;
+        private int _decompTime;
+        private int _preProcTime;
+        private int _readingTime;
         private int _recognitionTime;
-        private int _charRejected;        private int _wordCount;
+        private int _charRejected;
+        private int _wordCount;
 
         internal ImGearRecStatistics(NativeContext handle) {
             SetSettingsHandle(handle);

@@ -28,7 +28,9 @@ namespace ImageGear.Recognition {
         /// The item is a plain holder with no validation, so null or empty section and text pass
         /// through to the dictionary calls.
         /// </summary>
-        private string _itemText;        private string _sectionName;        private bool _isRegExp;
+        private string _itemText;
+        private string _sectionName;
+        private bool _isRegExp;
         /// <summary>
         /// Initializes a new instance of the <see cref="ImGearRecUDItem"/> class.
         /// </summary>

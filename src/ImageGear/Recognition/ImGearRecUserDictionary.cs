@@ -63,7 +63,9 @@ namespace ImageGear.Recognition {
         /// _isLoaded tracks whether a dictionary is open. _isMaintenanceOpen tracks whether
         /// maintenance mode has been opened on it.
         /// </summary>
-        private bool _isLoaded;        private bool _isMaintenanceOpen;        internal ImGearRecUserDictionary(NativeContext handle) {
+        private bool _isLoaded;
+        private bool _isMaintenanceOpen;
+        internal ImGearRecUserDictionary(NativeContext handle) {
             SetSettingsHandle(handle);
         }
         /// <summary>

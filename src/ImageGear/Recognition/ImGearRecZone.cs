@@ -13,7 +13,15 @@ namespace ImageGear.Recognition {
         /// <summary>
         /// Rect is never assigned beyond this default, so every zone reports a default rectangle.
         /// </summary>
-        private IImGearRectangle _rect = default(ImGearRectangle);        private ImGearRecFillingMethod _fillingMethod;        private ImGearRecRecognitionModule _recognitionModule;        private ImGearRecFilter _filter;        private ImGearRecZoneType _zoneType;        private ImGearRecZoneCheckingFlags _zoneChecking;        private object _userData;        private string _userDictionarySection;        private ImGearRecCheckWordEventHandler _checkword;
+        private IImGearRectangle _rect = default(ImGearRectangle);
+        private ImGearRecFillingMethod _fillingMethod;
+        private ImGearRecRecognitionModule _recognitionModule;
+        private ImGearRecFilter _filter;
+        private ImGearRecZoneType _zoneType;
+        private ImGearRecZoneCheckingFlags _zoneChecking;
+        private object _userData;
+        private string _userDictionarySection;
+        private ImGearRecCheckWordEventHandler _checkword;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ImGearRecZone"/> class with no arguments.
