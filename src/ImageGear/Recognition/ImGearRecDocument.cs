@@ -18,9 +18,9 @@ namespace ImageGear.Recognition
         private bool deleteOnClose;
         private string dataFilePath;
         
-        internal ImGearRecDocument(NativeContext context, IntPtr dataPtr, string dataFilePath, bool deleteOnClose)
+        internal ImGearRecDocument(NativeContext context, IntPtr documentHandle, string dataFilePath, bool deleteOnClose)
         {
-            this.handle = dataPtr;
+            this.handle = documentHandle;
             this.dataFilePath = dataFilePath;
             this.deleteOnClose = deleteOnClose;
             this.SetSettingsHandle(context);
@@ -39,11 +39,11 @@ namespace ImageGear.Recognition
 				ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARGUMENT, StringTable.GetString(1539843581), 0);
 			}
 
-            IntPtr dataPtr;
-			int code = NativeRecognizer.RecOpenDoc(ImGearRecOutputManager.InstanceCount, dataFilePath, out dataPtr);
+            IntPtr documentHandle;
+			int code = NativeRecognizer.RecOpenDoc(ImGearRecOutputManager.InstanceCount, dataFilePath, out documentHandle);
 			RecognitionHelper.ThrowIfError(code);
 
-            return (new ImGearRecDocument(new NativeContext(), dataPtr, dataFilePath, false));
+            return (new ImGearRecDocument(new NativeContext(), documentHandle, dataFilePath, false));
         }
 
         [System.Obsolete("Use ImGearRecOutputManager.CreateDocument instead")]
@@ -73,8 +73,8 @@ namespace ImageGear.Recognition
                 deleteOnClose = false;
             }
 
-            IntPtr dataPtr = IntPtr.Zero;
-			int code = NativeRecognizer.RecCreateDoc(ImGearRecOutputManager.InstanceCount, path, out dataPtr, 0);
+            IntPtr documentHandle = IntPtr.Zero;
+			int code = NativeRecognizer.RecCreateDoc(ImGearRecOutputManager.InstanceCount, path, out documentHandle, 0);
 			try
 			{
 				RecognitionHelper.ThrowIfError(code);
@@ -87,7 +87,7 @@ namespace ImageGear.Recognition
 				throw;
 			}
 
-            return (new ImGearRecDocument(new NativeContext(), dataPtr, path, deleteOnClose));
+            return (new ImGearRecDocument(new NativeContext(), documentHandle, path, deleteOnClose));
         }
 
         public void Save(string dataFilePath)

@@ -137,7 +137,7 @@ internal sealed class PdfPageBuilder
     {
         byte[] imageData = null;
         int imageStride;
-        int bytesLeft;
+        int result;
         
         int Width = page.Image.Width;
         int Height = page.Image.Height;
@@ -154,9 +154,9 @@ internal sealed class PdfPageBuilder
 
         // Starting the read reports the buffer size needed for one row in bmiSize. Every row is
         // then read into that one buffer.
-        bytesLeft = NativeRecognizer.kRecStartReadImg(page.GetSettingsHandle().GetHandle(), page.GetHandle(), ImageIndex.II_CURRENT, IntPtr.Zero, ImGearRecOrientationMode.NO, out bmiSize);
+        result = NativeRecognizer.kRecStartReadImg(page.GetSettingsHandle().GetHandle(), page.GetHandle(), ImageIndex.II_CURRENT, IntPtr.Zero, ImGearRecOrientationMode.NO, out bmiSize);
 
-        RecognitionHelper.ThrowIfError(bytesLeft);
+        RecognitionHelper.ThrowIfError(result);
         
         IntPtr imagePtr = IntPtr.Zero;
         
@@ -169,8 +169,8 @@ internal sealed class PdfPageBuilder
             for (int i = 0; i < Height; i++)
             {
                 // get a line of data
-                bytesLeft = NativeRecognizer.kRecReadImg(page.GetSettingsHandle().GetHandle(), imagePtr);
-                RecognitionHelper.ThrowIfError(bytesLeft);
+                result = NativeRecognizer.kRecReadImg(page.GetSettingsHandle().GetHandle(), imagePtr);
+                RecognitionHelper.ThrowIfError(result);
                 
                 // copy it into the output
                 Marshal.Copy(imagePtr, imageData, imageOffset, RowBytes);
@@ -186,7 +186,7 @@ internal sealed class PdfPageBuilder
         finally
         {
             // free the resources
-            bytesLeft = NativeRecognizer.kRecStopReadImg(page.GetSettingsHandle().GetHandle());
+            result = NativeRecognizer.kRecStopReadImg(page.GetSettingsHandle().GetHandle());
             if (imagePtr != IntPtr.Zero)
                 Marshal.FreeCoTaskMem(imagePtr);
         }
@@ -213,13 +213,13 @@ internal sealed class PdfPageBuilder
 
             case 8:
 
-                int hasPalette, colorCount;
+                int hasPalette, result;
 
                 // find out whether the image has a palette
                 hasPalette = 0;
-                colorCount = NativeRecognizer.kRecIsImgPalette(page.GetSettingsHandle().GetHandle(), page.GetHandle(), ImageIndex.II_CURRENT, out hasPalette);
+                result = NativeRecognizer.kRecIsImgPalette(page.GetSettingsHandle().GetHandle(), page.GetHandle(), ImageIndex.II_CURRENT, out hasPalette);
 
-                RecognitionHelper.ThrowIfError(colorCount);
+                RecognitionHelper.ThrowIfError(result);
 
                 // An 8-bit image without a palette returns null here, which gives it a non-indexed
                 // colour space.
